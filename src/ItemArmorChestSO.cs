@@ -1,0 +1,10 @@
+using UnityEngine;
+
+/// <summary>
+/// Chest armor asset whose slot is fixed to ArmorChest.
+/// </summary>
+[CreateAssetMenu(fileName = "ItemArmorChestSO", menuName = "Items/Armors/Armor Chest")]
+public class ItemArmorChestSO : ItemArmorSO
+{
+    public readonly new ItemSlot slot = ItemSlot.ArmorChest;
+}

@@ -1,0 +1,15 @@
+using System;
+using System.Collections.Generic;
+using UnityEngine;
+using Object = System.Object;
+
+/// <summary>
+/// Shared attachment data, which uses the same element-name lists as armor.
+/// </summary>
+public class ItemAttachmentSO : ItemSO
+{
+    public ItemSlot slot;
+
+    [SerializeField] public string elementName;
+    [SerializeField] public List<String> otherElementsNames;
+}

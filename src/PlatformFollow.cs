@@ -1,0 +1,28 @@
+using UnityEngine;
+
+/// <summary>
+/// Makes this object ride a moving platform by parenting it to the platform.
+/// </summary>
+public class PlatformFollow : MonoBehaviour
+{
+  private Vector3 platformVelocity;
+  private Transform originalParent;
+
+  void OnTriggerEnter(Collider other)
+  {
+    if (other.gameObject.CompareTag("MovingPlatform"))
+    {
+      // The parent is saved on each entry, so overlapping platforms can overwrite it.
+      originalParent = transform.parent;
+      transform.SetParent(other.transform);
+    }
+  }
+
+  void OnTriggerExit(Collider other)
+  {
+    if (other.gameObject.CompareTag("MovingPlatform"))
+    {
+      transform.SetParent(originalParent);
+    }
+  }
+}
