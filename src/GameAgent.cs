@@ -90,6 +90,7 @@ public class GameAgent : MonoBehaviour
         stateMachine.RegisterState(new GameStateDied());
 
         stateMachine.ChangeState(initialState);
+        BossAgent.OnBossDied += OnBossDied;
 
         if (debugStateMachine) {
             CreateDebug();
@@ -103,6 +104,11 @@ public class GameAgent : MonoBehaviour
         if (debugStateMachine) {
             UpdateDebug();
         }
+    }
+
+    void OnDestroy()
+    {
+        BossAgent.OnBossDied -= OnBossDied;
     }
 
     /// <summary>
@@ -375,7 +381,7 @@ public class GameAgent : MonoBehaviour
         setMouseLook(true);
     }
 
-    public void OnBossDied() {
+    public void OnBossDied(bool isDead = true) {
         Debug.Log("GameAgent : OnBossDied ...");
         // The boss kill is recorded on the character before the switch to Win.
         GameStatus.playerCharacter.killedBoss(true);

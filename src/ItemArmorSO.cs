@@ -6,7 +6,6 @@ using UnityEngine;
 /// </summary>
 public class ItemArmorSO : ItemSO
 {
-    public ItemSlot slot;
 
     [SerializeField] public string elementName;
 

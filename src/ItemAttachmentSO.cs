@@ -8,7 +8,6 @@ using Object = System.Object;
 /// </summary>
 public class ItemAttachmentSO : ItemSO
 {
-    public ItemSlot slot;
 
     [SerializeField] public string elementName;
     [SerializeField] public List<String> otherElementsNames;

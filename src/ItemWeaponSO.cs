@@ -5,7 +5,6 @@ using UnityEngine;
 /// </summary>
 public class ItemWeaponSO : ItemSO
 {
-    public ItemSlot slot;
 
     public float damages;
 

@@ -28,6 +28,7 @@ public class XpZone : MonoBehaviour
     if (expValueMultiplier > 0)
     {
       AudioHelper.PlayClipAtPointWithMixer(audioClip, Camera.main.transform.position, AudioManager.instance.effectsMixerGroup, audioClipVolume);
+      GameStatus.playerCharacter.gainExp((int)(GameStatus.playerCharacter.nextLevelExp * expValueMultiplier));
       // Zeroing the multiplier stops any payout after the first.
       expValueMultiplier = 0;
     }

@@ -1,0 +1,15 @@
+using UnityEngine;
+
+/// <summary>
+/// Head armor asset whose slot is fixed to ArmorHead. A helmet can hide the hair and the head
+/// under it.
+/// </summary>
+[CreateAssetMenu(fileName = "ItemArmorHeadSO", menuName = "Items/Armors/Armor Head")]
+public class ItemArmorHeadSO : ItemArmorSO
+{
+    public readonly new ItemSlot slot = ItemSlot.ArmorHead;
+
+    public bool removeHairs;
+
+    public bool removeHead;
+}

@@ -1,0 +1,340 @@
+// Stand-in for the TextMesh Pro package (TMPro): text components, input field and dropdown that keep their state and fire their events; nothing is drawn.
+using System;
+using System.Collections.Generic;
+using UnityEngine;
+using UnityEngine.Events;
+using UnityEngine.EventSystems;
+using UnityEngine.UI;
+
+namespace TMPro
+{
+    public enum TextAlignmentOptions
+    {
+        TopLeft,
+        Top,
+        TopRight,
+        Left,
+        Center,
+        Right,
+        BottomLeft,
+        Bottom,
+        BottomRight
+    }
+
+    public abstract class TMP_Text : MaskableGraphic
+    {
+        [SerializeField] protected string m_text = "";
+        [SerializeField] protected float m_fontSize = 36f;
+        [SerializeField] protected TextAlignmentOptions m_textAlignment = TextAlignmentOptions.TopLeft;
+
+        public virtual string text
+        {
+            get => m_text;
+            set => m_text = value;
+        }
+
+        public float fontSize
+        {
+            get => m_fontSize;
+            set => m_fontSize = value;
+        }
+
+        public virtual TextAlignmentOptions alignment
+        {
+            get => m_textAlignment;
+            set => m_textAlignment = value;
+        }
+
+        // The colour's alpha.
+        public float alpha
+        {
+            get => color.a;
+            set
+            {
+                Color c = color;
+                c.a = value;
+                color = c;
+            }
+        }
+
+        public void SetText(string sourceText)
+        {
+            text = sourceText;
+        }
+    }
+
+    public class TextMeshProUGUI : TMP_Text
+    {
+    }
+
+    public class TextMeshPro : TMP_Text
+    {
+    }
+
+    public class TMP_InputField : Selectable, IPointerClickHandler, ISubmitHandler
+    {
+        [Serializable]
+        public class OnChangeEvent : UnityEvent<string>
+        {
+        }
+
+        [Serializable]
+        public class SubmitEvent : UnityEvent<string>
+        {
+        }
+
+        [Serializable]
+        public class SelectionEvent : UnityEvent<string>
+        {
+        }
+
+        [SerializeField] protected string m_Text = "";
+        [SerializeField] protected TMP_Text m_TextComponent;
+        [SerializeField] private OnChangeEvent m_OnValueChanged = new OnChangeEvent();
+        [SerializeField] private SubmitEvent m_OnEndEdit = new SubmitEvent();
+        [SerializeField] private SubmitEvent m_OnSubmit = new SubmitEvent();
+        [SerializeField] private SelectionEvent m_OnSelect = new SelectionEvent();
+        [SerializeField] private SelectionEvent m_OnDeselect = new SelectionEvent();
+        private bool focused;
+
+        public OnChangeEvent onValueChanged { get => m_OnValueChanged; set => m_OnValueChanged = value; }
+        public SubmitEvent onEndEdit { get => m_OnEndEdit; set => m_OnEndEdit = value; }
+        public SubmitEvent onSubmit { get => m_OnSubmit; set => m_OnSubmit = value; }
+        public SelectionEvent onSelect { get => m_OnSelect; set => m_OnSelect = value; }
+        public SelectionEvent onDeselect { get => m_OnDeselect; set => m_OnDeselect = value; }
+
+        public TMP_Text textComponent
+        {
+            get => m_TextComponent;
+            set => m_TextComponent = value;
+        }
+
+        // Setting it (the host "types" this way) fires onValueChanged when it changes.
+        public string text
+        {
+            get => m_Text;
+            set => SetText(value, true);
+        }
+
+        public bool isFocused => focused;
+
+        public void SetTextWithoutNotify(string input)
+        {
+            SetText(input, false);
+        }
+
+        private void SetText(string value, bool sendCallback)
+        {
+            string next = value ?? "";
+            if (next == m_Text)
+            {
+                return;
+            }
+            m_Text = next;
+            if (m_TextComponent != null)
+            {
+                m_TextComponent.text = next;
+            }
+            if (sendCallback)
+            {
+                m_OnValueChanged.Invoke(next);
+            }
+        }
+
+        // Focuses the field for typing and makes it the EventSystem's selection.
+        public void ActivateInputField()
+        {
+            if (!IsActive() || !IsInteractable())
+            {
+                return;
+            }
+            var system = EventSystem.current;
+            if (system != null && system.currentSelectedGameObject != gameObject)
+            {
+                system.SetSelectedGameObject(gameObject);
+            }
+            focused = true;
+        }
+
+        // Leaves editing mode; onEndEdit fires with the text when it was being edited.
+        public void DeactivateInputField()
+        {
+            if (!focused)
+            {
+                return;
+            }
+            focused = false;
+            m_OnEndEdit.Invoke(m_Text);
+        }
+
+        public override void OnSelect(BaseEventData eventData)
+        {
+            base.OnSelect(eventData);
+            m_OnSelect.Invoke(m_Text);
+            focused = true;
+        }
+
+        public override void OnDeselect(BaseEventData eventData)
+        {
+            DeactivateInputField();
+            base.OnDeselect(eventData);
+            m_OnDeselect.Invoke(m_Text);
+        }
+
+        public virtual void OnPointerClick(PointerEventData eventData)
+        {
+            if (eventData == null || eventData.button == PointerEventData.InputButton.Left)
+            {
+                ActivateInputField();
+            }
+        }
+
+        // Host-facing Enter: onSubmit fires with the text.
+        public virtual void OnSubmit(BaseEventData eventData)
+        {
+            if (IsActive() && IsInteractable())
+            {
+                m_OnSubmit.Invoke(m_Text);
+            }
+        }
+    }
+
+    public class TMP_Dropdown : Selectable
+    {
+        [Serializable]
+        public class OptionData
+        {
+            [SerializeField] private string m_Text;
+            [SerializeField] private Sprite m_Image;
+            [SerializeField] private Color m_Color = Color.white;
+
+            public OptionData()
+            {
+            }
+
+            public OptionData(string text)
+            {
+                m_Text = text;
+            }
+
+            public OptionData(Sprite image)
+            {
+                m_Image = image;
+            }
+
+            public OptionData(string text, Sprite image)
+            {
+                m_Text = text;
+                m_Image = image;
+            }
+
+            public OptionData(string text, Sprite image, Color color)
+            {
+                m_Text = text;
+                m_Image = image;
+                m_Color = color;
+            }
+
+            public string text { get => m_Text; set => m_Text = value; }
+            public Sprite image { get => m_Image; set => m_Image = value; }
+            public Color color { get => m_Color; set => m_Color = value; }
+        }
+
+        [Serializable]
+        public class DropdownEvent : UnityEvent<int>
+        {
+        }
+
+        [SerializeField] private TMP_Text m_CaptionText;
+        [SerializeField] private Image m_CaptionImage;
+        [SerializeField] private List<OptionData> m_Options = new List<OptionData>();
+        [SerializeField] private int m_Value;
+        [SerializeField] private DropdownEvent m_OnValueChanged = new DropdownEvent();
+
+        public TMP_Text captionText { get => m_CaptionText; set { m_CaptionText = value; RefreshShownValue(); } }
+        public Image captionImage { get => m_CaptionImage; set { m_CaptionImage = value; RefreshShownValue(); } }
+        public DropdownEvent onValueChanged { get => m_OnValueChanged; set => m_OnValueChanged = value; }
+
+        public List<OptionData> options
+        {
+            get => m_Options;
+            set
+            {
+                m_Options = value ?? new List<OptionData>();
+                RefreshShownValue();
+            }
+        }
+
+        // Setting it clamps to the options and fires onValueChanged when it changes (nothing happens with no options).
+        public int value
+        {
+            get => m_Value;
+            set => Set(value, true);
+        }
+
+        public void SetValueWithoutNotify(int input)
+        {
+            Set(input, false);
+        }
+
+        private void Set(int input, bool sendCallback)
+        {
+            if (input == m_Value || m_Options.Count == 0)
+            {
+                return;
+            }
+            m_Value = Mathf.Clamp(input, 0, m_Options.Count - 1);
+            RefreshShownValue();
+            if (sendCallback)
+            {
+                m_OnValueChanged.Invoke(m_Value);
+            }
+        }
+
+        // Shows the chosen option in the caption.
+        public void RefreshShownValue()
+        {
+            OptionData data = m_Value >= 0 && m_Value < m_Options.Count ? m_Options[m_Value] : null;
+            if (m_CaptionText != null)
+            {
+                m_CaptionText.text = data != null && data.text != null ? data.text : "";
+            }
+            if (m_CaptionImage != null)
+            {
+                m_CaptionImage.sprite = data?.image;
+                m_CaptionImage.enabled = m_CaptionImage.sprite != null;
+            }
+        }
+
+        public void AddOptions(List<OptionData> options)
+        {
+            m_Options.AddRange(options);
+            RefreshShownValue();
+        }
+
+        public void AddOptions(List<string> options)
+        {
+            foreach (var text in options)
+            {
+                m_Options.Add(new OptionData(text));
+            }
+            RefreshShownValue();
+        }
+
+        public void AddOptions(List<Sprite> options)
+        {
+            foreach (var image in options)
+            {
+                m_Options.Add(new OptionData(image));
+            }
+            RefreshShownValue();
+        }
+
+        public void ClearOptions()
+        {
+            m_Options.Clear();
+            m_Value = 0;
+            RefreshShownValue();
+        }
+    }
+}
