@@ -275,7 +275,7 @@ public class MainMenuUI : MonoBehaviour
         // Level is stored zero-based; level 0 is shown as "lvl 1".
         charac.Find("name").GetComponent<TextMeshProUGUI>().text = $"{character.Name} (lvl {character.Level + 1})";
         charac.Find("id").GetComponent<TextMeshProUGUI>().text = character.Id;
-        charac.GetComponentInChildren<PlayerSkin>().ApplyFromCharacter(character);
+        charac.GetComponentInChildren<PlayerSkin>(true).ApplyFromCharacter(character);
 
         characterList.Add(new charEntry { transform = charac, character = character });
     }

@@ -8,7 +8,7 @@ using Xunit;
 
 public class AccountTests
 {
-    const string In = "Menu/User/SignIn/", Up = "Menu/User/SignUp/", Chars = "Menu/Main/Characters/", Entry = Chars + "List/Character(Clone)/";
+    const string In = "Menu/User/SignIn/", Up = "Menu/User/SignUp/", Chars = "Menu/Characters/", Entry = Chars + "List/Character(Clone)/";
 
     static string Text(string path) => TestKit.Find<TMP_Text>(path).text;
 
@@ -17,7 +17,7 @@ public class AccountTests
     /// <summary>A character as the wizard makes it.</summary>
     public static Character Hero(string name, int level = 0, string preset = "male_01")
     {
-        var hero = new Character { Name = name, Level = level, selectedPreset = preset, selectedHead = preset + "_head_02", selectedEyebrow = preset + "_eyebrow_01", selectedHair = "hair_long" };
+        var hero = new Character { Name = name, Level = level, selectedPreset = preset, selectedHead = "head_02", selectedEyebrow = "eyebrow_01", selectedHair = "hair_long" };
         hero.inventory.mainHandWeapon = new BoughtItem(ItemDatabase.GetItemById("sword_01"));
         hero.inventory.chestArmor = new BoughtItem(ItemDatabase.GetItemById("Chest_00"));
         return hero;
@@ -109,8 +109,8 @@ public class AccountTests
         Assert.Equal("Ayla (lvl 1)", Text(Entry + "name"));
         Assert.Equal(GameStatus.characterList[0].Id, Text(Entry + "id"));
         var skin = TestKit.Find<PlayerSkin>(Entry + "Avatar");
-        Assert.Equal(("female_01", "female_01_head_02", "hair_long"), (skin.selectedPreset, skin.selectedHead, skin.selectedHair));
-        Assert.True(Active(Entry + "Avatar/Visual/female_01_head_02"));
+        Assert.Equal(("female_01", "head_02", "hair_long"), (skin.selectedPreset, skin.selectedHead, skin.selectedHair));
+        Assert.True(Active(Entry + "Avatar/Visual/female_01/head_02") && !Active(Entry + "Avatar/Visual/male_01"));
         host.Run($"click {Chars}Previous");
         Assert.Equal("Brom (lvl 5)", Text(Entry + "name"));
     }
@@ -186,12 +186,12 @@ public class AccountTests
         var host = TestKit.NewHost("NewGame");
         var skin = TestKit.Find<PlayerSkin>("Avatar");
         var mat = (Material)SceneKit.Get(skin, "mat");
-        host.Run("click Wizard/Tabs/Step2", "wait 0.1", "choose Wizard/Step2/Genre 1");
+        host.Run("click Wizard/Step0/Next", "type Wizard/Step1/Name Ayla", "click Wizard/Step1/Next", "choose Wizard/Step2/Genre 1");
         var head = TestKit.Find<TMP_Dropdown>("Wizard/Step2/Head");
-        Assert.Equal(new[] { "female_01_head_01", "female_01_head_02", "female_01_head_03" }, head.options.Select(o => o.text));
-        Assert.True(Active("Avatar/Visual/female_01_body") && !Active("Avatar/Visual/male_01_body"));
+        Assert.Equal(new[] { "head_01", "head_02", "head_03" }, head.options.Select(o => o.text));
+        Assert.True(Active("Avatar/Visual/female_01/head_01") && !Active("Avatar/Visual/male_01"));
         host.Run("choose Wizard/Step2/Head 2", "choose Wizard/Step2/Hair 3", "choose Wizard/Step2/HairColor 3");
-        Assert.True(Active("Avatar/Visual/female_01_head_03") && Active("Avatar/Visual/hair_braid") && !Active("Avatar/Visual/hair_long"));
+        Assert.True(Active("Avatar/Visual/female_01/head_03") && Active("Avatar/Visual/hair_braid") && !Active("Avatar/Visual/hair_short"));
         var red = TestKit.Find<TMP_Dropdown>("Wizard/Step2/HairColor").options[3].color;
         Assert.Equal(red, skin.selectedHairColor);
         Assert.Equal(red, mat.GetColor("_Color_Hair"));
@@ -212,7 +212,7 @@ public class AccountTests
         host.Run("click Menu/Main/NewGame", "wait 1.2", "click Wizard/Step0/Next", "type Wizard/Step1/Name Brom", "click Wizard/Step1/Next",
             "choose Wizard/Step2/Genre 1", "choose Wizard/Step2/Eyebrow 1", "click Wizard/Step2/Next", "click Wizard/Step3/Start");
         var hero = GameStatus.playerCharacter;
-        Assert.Equal(("Brom", "female_01", "female_01_eyebrow_02"), (hero.Name, hero.selectedPreset, hero.selectedEyebrow));
+        Assert.Equal(("Brom", "female_01", "eyebrow_02"), (hero.Name, hero.selectedPreset, hero.selectedEyebrow));
         var inv = hero.inventory;
         Assert.Equal(new[] { "sword_01", "Chest_00", "Hips_01", "Boots_01" }, new[] { inv.mainHandWeapon, inv.chestArmor, inv.hipsArmor, inv.bootArmor }.Select(i => i.baseItem.id));
         Assert.Same(hero, GameStatus.characterList.Single());

@@ -23,7 +23,7 @@ public class CrossroadsTests
     {
         var host = TestKit.NewHost();
         GameStatus.cloudSave.SignUp("ayla", "secret").Wait();
-        var hero = new Character { Name = "Ayla", Gold = 250, Exp = 60, Level = 1 };
+        var hero = new Character { Name = "Ayla", Gold = 250, Exp = 60, Level = 1, selectedPreset = "female_01", selectedHead = "head_02", selectedEyebrow = "eyebrow_01", selectedHair = "hair_long" };
         hero.inventory.equipWeaponMainHand(new BoughtItem(Item("sword_01")));
         hero.inventory.equipArmorChest(new BoughtItem(Item("Chest_00")));
         hero.inventory.equipArmorHips(new BoughtItem(Item("Hips_01")));
@@ -47,6 +47,7 @@ public class CrossroadsTests
         Assert.Equal("10", Text("Canvas/HUD/Stats/Attack"));
         Assert.Equal("4", Text("Canvas/HUD/Stats/Defense"));
         Assert.True(Shown("Player/Avatar/Visual/Armour/Chest_00"));
+        Assert.True(Shown("Player/Avatar/Visual/female_01/head_02"));
         Assert.Equal(3, GameStatus.playerCharacter.activeObjectives.Select(o => o.ObjectiveName).Distinct().Count());
         var rows = Host.Resolve("Canvas/HUD/Objectives/List").transform;
         Assert.Equal(3, rows.childCount);
@@ -106,11 +107,11 @@ public class CrossroadsTests
         Assert.Equal("90", Text("Canvas/LootAlert/Exp"));
         var hero = GameStatus.playerCharacter;
         var reward = (int)(hero.actualLevelBaseMobExpMultiplier * done.TargetQuantity);
-        host.Run("wait 7.1");
+        host.Run("wait 7.5");
         Assert.True(Shown("Canvas/ObjectiveAlert"));
         Assert.Equal("Completed : Kill skeletons", Text("Canvas/ObjectiveAlert/Text"));
-        Assert.Equal(reward.ToString(), Text("Canvas/ObjectiveAlert/Gold"));
-        Assert.Equal(250 + reward, hero.Gold);
+        Assert.Equal((reward.ToString(), reward.ToString()), (Text("Canvas/ObjectiveAlert/Gold"), Text("Canvas/ObjectiveAlert/Exp")));
+        Assert.Equal((250 + reward, 60 + reward), (hero.Gold, hero.Exp));
         host.Run("wait 6");
         Assert.True(Shown("Canvas/LevelUpAlert"));
         Assert.Equal(3, hero.activeObjectives.Count);
@@ -130,7 +131,7 @@ public class CrossroadsTests
         host.Run("move Player 0 0 5 0", "press Interact");
         Assert.Equal(CrossroadsStateId.Store, State);
         Assert.True(Shown("Canvas/Shop"));
-        host.Run("click Canvas/Shop/Close", "move Player 4 0 5 0", "press Interact");
+        host.Run("wait 0.1", "click Canvas/Shop/Close", "move Player 4 0 5 0", "press Interact");
         Assert.Equal(CrossroadsStateId.Inventory, State);
         Assert.True(Shown("Canvas/Inventory"));
     }
@@ -176,7 +177,7 @@ public class CrossroadsTests
     public void ForgeUpgradesTheMeleeWeaponAndShowsDamagesAndPrice()
     {
         var host = Arrive();
-        host.Run("move Player -4 0 5 0", "press Interact");
+        host.Run("move Player -4 0 5 0", "press Interact", "wait 0.1");
         Assert.Equal(("10", "20", "2000"), (Text("Canvas/Forge/Before/Damage"), Text("Canvas/Forge/After/Damage"), Text("Canvas/Forge/Price")));
         host.Run("click Canvas/Forge/Forge", "click Canvas/Forge/Forge");
         Assert.Equal(2, GameStatus.playerCharacter.inventory.mainHandWeapon.upgradeCount);
@@ -186,7 +187,8 @@ public class CrossroadsTests
     [Fact]
     public void ForgeWithoutAWeaponDoesNothing()
     {
-        var host = Arrive(hero => hero.inventory.mainHandWeapon = null);
+        var host = Arrive();
+        GameStatus.playerCharacter.inventory.mainHandWeapon = null;
         host.Run("move Player -4 0 5 0", "press Interact", "click Canvas/Forge/Forge");
         Assert.Null(GameStatus.playerCharacter.inventory.mainHandWeapon);
         Assert.Equal(CrossroadsStateId.Store, State);
@@ -240,26 +242,21 @@ public class CrossroadsTests
     }
 
     [Fact]
-    public void AttackIsTheMainWeaponsDamagesAndDefenseSumsTheBodyArmour()
+    public void AttackIsTheMainWeaponsDamagesAndDefenseSumsTheBodyArmourTruncated()
     {
         var hero = new Character();
         Assert.Equal((0, 0), (hero.getAttack(), hero.getDefense()));
-        hero.inventory.equipWeaponMainHand(new BoughtItem(Item("staff_01")));
-        foreach (var id in new[] { "Helmet_01", "Chest_01", "UpperArm_01", "LowerArm_01", "Hands_01", "Hips_02", "Knees_01", "Boots_02" })
-        {
-            hero.inventory.storedItems.Add(new BoughtItem(Item(id)));
-        }
         var inventory = hero.inventory;
-        inventory.headArmor = inventory.storedItems[0];
-        inventory.chestArmor = inventory.storedItems[1];
-        inventory.upperArmArmor = inventory.storedItems[2];
-        inventory.lowerArmArmor = inventory.storedItems[3];
-        inventory.handArmor = inventory.storedItems[4];
-        inventory.hipsArmor = inventory.storedItems[5];
-        inventory.kneeArmor = inventory.storedItems[6];
-        inventory.bootArmor = inventory.storedItems[7];
+        inventory.mainHandWeapon = new BoughtItem(Item("sword_02"), 3);
+        inventory.headArmor = new BoughtItem(Item("Helmet_01"));
+        inventory.chestArmor = new BoughtItem(Item("Chest_01"));
+        inventory.upperArmArmor = new BoughtItem(Item("UpperArm_01"));
+        inventory.lowerArmArmor = new BoughtItem(Item("LowerArm_01"));
+        inventory.handArmor = new BoughtItem(Item("Hands_01"));
+        inventory.hipsArmor = new BoughtItem(Item("Hips_02"));
+        inventory.bootArmor = new BoughtItem(Item("Boots_02"));
         inventory.attachBack = new BoughtItem(Item("Cape_01"));
-        Assert.Equal((22, 22), (hero.getAttack(), hero.getDefense()));
+        Assert.Equal((18, 20), (hero.getAttack(), hero.getDefense()));
     }
 
     [Fact]

@@ -47,7 +47,7 @@ public class DataTests
         GameStatus.cloudSave.SignIn("ann", "pw");
         GameStatus.LoadCharactersFromCloudAsync().Wait();
         var back = GameStatus.characterList[0];
-        Assert.Equal((hero.Id, "Ayla", 3, 120, "male_01_head_02"), (back.Id, back.Name, back.Level, back.Gold, back.selectedHead));
+        Assert.Equal((hero.Id, "Ayla", 3, 120, "head_02"), (back.Id, back.Name, back.Level, back.Gold, back.selectedHead));
         Assert.Equal(Slots + "sword_01|3,Chest_00|0,", Inventory(back));
         Assert.Equal(new[] { "Kill Skeleton Slave (2/5)", "Pick locks (1/3)" }, back.activeObjectives.Select(o => o.getProgressText()));
         Enemy.OnEnemyDied("Skeleton Slave");

@@ -58,6 +58,7 @@ public class Host
         Register("Dungeon", DungeonScene.Build);
         Register("LockpickingMinigame", LockpickingScene.Build, true);
         Register("Screenshots", ScreenshotScene.Build);
+        CrossroadsScene.RegisterPrefabs();
         DungeonPrefabs.Register();
     }
 
@@ -138,7 +139,7 @@ public class Host
                 Need(args, 1, "press ACTION");
                 if (!Actions.TryGetValue(args[0], out var action))
                 {
-                    throw new HostError("no action '" + args[0] + "' here (this scene has: " + string.Join(", ", Actions.Keys) + ")");
+                    throw new HostError("no action '" + args[0] + "' here (actions now: " + (Actions.Count == 0 ? "none" : string.Join(", ", Actions.Keys)) + ")");
                 }
                 action();
                 break;
@@ -298,11 +299,11 @@ public class Host
             Print(go, 0, true);
             return;
         }
-        var roots = Roots().ToList();
-        foreach (var scene in roots.Select(r => r.scene.name).Distinct())
+        for (var i = 0; i < SceneManager.sceneCount; i++)
         {
-            output.WriteLine("[" + scene + "]");
-            foreach (var root in roots.Where(r => r.scene.name == scene && r.activeSelf))
+            var scene = SceneManager.GetSceneAt(i);
+            output.WriteLine("[scene " + scene.name + "]");
+            foreach (var root in scene.GetRootGameObjects().Where(r => r.activeSelf))
             {
                 Print(root, 1, false);
             }

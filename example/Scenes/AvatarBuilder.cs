@@ -5,7 +5,7 @@ using UnityEngine;
 
 public static class AvatarBuilder
 {
-    /// <summary>Genres (PlayerSkin presets) and the heads, eyebrows and hairs the avatar model has.</summary>
+    /// <summary>Genres (PlayerSkin presets), each with its own heads and eyebrows (named alike in every genre), and the hairs.</summary>
     public static readonly string[] Genres = { "male_01", "female_01" };
     public static readonly string[] Hairs = { "hair_none", "hair_short", "hair_long", "hair_braid" };
     const int HeadsPerGenre = 3;
@@ -18,13 +18,20 @@ public static class AvatarBuilder
         var visual = SceneKit.Obj("Visual", avatar);
         var skin = avatar.AddComponent<PlayerSkin>();
         skin.playerVisual = visual;
-        skin.presets = Genres.Select(g => Group(g, visual, g + "_body")).ToList();
-        skin.heads = Genres.Select(g => Groups(g, visual, g + "_head_", HeadsPerGenre)).ToList();
-        skin.eyebrows = Genres.Select(g => Groups(g, visual, g + "_eyebrow_", EyebrowsPerGenre)).ToList();
-        skin.hairs = Hairs.Select(h => h == "hair_none" ? new NamedList { name = h } : Group(h, visual, h)).ToList();
+        skin.presets = new List<NamedList>();
+        skin.heads = new List<NamedListList>();
+        skin.eyebrows = new List<NamedListList>();
+        foreach (var genre in Genres)
+        {
+            var body = SceneKit.Obj(genre, visual, false);
+            skin.presets.Add(new NamedList { name = genre, gameObjects = new List<GameObject> { body } });
+            skin.heads.Add(Groups(genre, body, "head_", HeadsPerGenre));
+            skin.eyebrows.Add(Groups(genre, body, "eyebrow_", EyebrowsPerGenre));
+        }
+        skin.hairs = Hairs.Select(h => new NamedList { name = h, gameObjects = h == "hair_none" ? new List<GameObject>() : new List<GameObject> { SceneKit.Obj(h, visual, false) } }).ToList();
         skin.selectedPreset = Genres[0];
-        skin.selectedHead = skin.heads[0].lists[0].name;
-        skin.selectedEyebrow = skin.eyebrows[0].lists[0].name;
+        skin.selectedHead = "head_01";
+        skin.selectedEyebrow = "eyebrow_01";
         skin.selectedHair = Hairs[1];
         SceneKit.Set(skin, "mat", SceneKit.Material("PlayerSkin"));
 
@@ -46,17 +53,13 @@ public static class AvatarBuilder
         return skin;
     }
 
-    static NamedList Group(string name, GameObject visual, string part)
-    {
-        return new NamedList { name = name, gameObjects = new List<GameObject> { SceneKit.Obj(part, visual, false) } };
-    }
-
-    static NamedListList Groups(string genre, GameObject visual, string prefix, int count)
+    static NamedListList Groups(string genre, GameObject body, string prefix, int count)
     {
         var groups = new NamedListList { name = genre };
         for (var i = 1; i <= count; i++)
         {
-            groups.lists.Add(Group(prefix + "0" + i, visual, prefix + "0" + i));
+            var name = prefix + "0" + i;
+            groups.lists.Add(new NamedList { name = name, gameObjects = new List<GameObject> { SceneKit.Obj(name, body, false) } });
         }
         return groups;
     }

@@ -32,7 +32,6 @@ public static class DungeonScene
         SceneKit.Set(ragdoll, "animator", SceneKit.Add<Animator>("Model", player.transform));
         var hips = SceneKit.Add<Rigidbody>("Hips", player.transform);
         hips.transform.localPosition = new Vector3(0, 1, 0);
-        hips.gameObject.AddComponent<SphereCollider>().radius = 0.2f;
         var death = player.AddComponent<DungeonDeath>();
         death.vanish = false;
         var target = SceneKit.Add<ThirdPersonFollowTarget>("CameraTarget", player.transform);

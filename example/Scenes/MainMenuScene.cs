@@ -28,9 +28,9 @@ public static class MainMenuScene
             ("signUpPasswordVerifyInputField", SceneKit.Input("Verify", signUp)),
             ("registerButton", SceneKit.Button("Register", signUp)),
             ("switchToSignInButton", SceneKit.Button("ToSignIn", signUp, "I have an account")),
-            ("messages", SceneKit.Text("Messages", user)),
-            ("errorMessages", SceneKit.Text("Errors", user)),
-            ("quitButton", SceneKit.Button("Quit", user)));
+            ("messages", SceneKit.Text("Messages", user.transform)),
+            ("errorMessages", SceneKit.Text("Errors", user.transform)),
+            ("quitButton", SceneKit.Button("Quit", user.transform)));
         // Tab order of each panel, top to bottom, as the layout places them.
         Chain(signIn, "Username", "Password", "Connect");
         Chain(signUp, "Username", "Password", "Verify", "Register");
@@ -46,7 +46,7 @@ public static class MainMenuScene
             ("userUI", user));
 
         // Character selector: one entry shown at a time, cloned from the template.
-        var characters = SceneKit.Obj("Characters", main).transform;
+        var characters = SceneKit.Obj("Characters", menu).transform;
         var list = SceneKit.Obj("List", characters).transform;
         var template = SceneKit.Obj("Character", list).transform;
         SceneKit.Text("name", template);

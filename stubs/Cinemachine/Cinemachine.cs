@@ -1,5 +1,6 @@
 // Stand-in for the Cinemachine package (Unity.Cinemachine): cameras that hold their settings; ForceCameraPosition moves the camera's transform.
 using System.Collections.Generic;
+using System.Linq;
 using UnityEngine;
 
 namespace Unity.Cinemachine
@@ -78,19 +79,7 @@ namespace Unity.Cinemachine
         private static List<CinemachineVirtualCameraBase> Sorted()
         {
             active.RemoveAll(c => c == null);
-            var list = new List<CinemachineVirtualCameraBase>(active);
-            list.Reverse();
-            var sorted = new List<CinemachineVirtualCameraBase>();
-            foreach (var cam in list)
-            {
-                int i = 0;
-                while (i < sorted.Count && sorted[i].Priority >= cam.Priority)
-                {
-                    i++;
-                }
-                sorted.Insert(i, cam);
-            }
-            return sorted;
+            return Enumerable.Reverse(active).OrderByDescending(c => c.Priority).ToList();
         }
 
         public static int VirtualCameraCount => Sorted().Count;

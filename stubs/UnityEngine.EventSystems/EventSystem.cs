@@ -101,11 +101,6 @@ namespace UnityEngine.EventSystems
 
         public virtual bool used => m_Used;
 
-        public virtual void Reset()
-        {
-            m_Used = false;
-        }
-
         public virtual void Use()
         {
             m_Used = true;
@@ -144,8 +139,6 @@ namespace UnityEngine.EventSystems
         public InputButton button { get; set; } = InputButton.Left;
         public Vector2 position { get; set; }
         public GameObject pointerEnter { get; set; }
-        public GameObject pointerPress { get; set; }
-        public int clickCount { get; set; }
     }
 
     public interface IEventSystemHandler

@@ -48,7 +48,6 @@ namespace UnityEngine.UI
         [SerializeField] private Sprite m_Sprite;
         [SerializeField] private Type m_Type = Type.Simple;
         [SerializeField] private float m_FillAmount = 1f;
-        [SerializeField] private bool m_PreserveAspect;
 
         public Sprite sprite
         {
@@ -66,12 +65,6 @@ namespace UnityEngine.UI
         {
             get => m_FillAmount;
             set => m_FillAmount = Mathf.Clamp01(value);
-        }
-
-        public bool preserveAspect
-        {
-            get => m_PreserveAspect;
-            set => m_PreserveAspect = value;
         }
     }
 }

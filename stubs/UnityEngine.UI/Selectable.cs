@@ -64,12 +64,6 @@ namespace UnityEngine.UI
             set => m_TargetGraphic = value;
         }
 
-        public Image image
-        {
-            get => m_TargetGraphic as Image;
-            set => m_TargetGraphic = value;
-        }
-
         // Turning it off drops the selection if this object holds it.
         public bool interactable
         {
@@ -200,6 +194,64 @@ namespace UnityEngine.UI
         }
     }
 
+    public class Toggle : Selectable, IPointerClickHandler, ISubmitHandler
+    {
+        [Serializable]
+        public class ToggleEvent : UnityEvent<bool>
+        {
+        }
+
+        [SerializeField] private bool m_IsOn;
+        [SerializeField] private ToggleEvent m_OnValueChanged = new ToggleEvent();
+
+        public ToggleEvent onValueChanged
+        {
+            get => m_OnValueChanged;
+            set => m_OnValueChanged = value;
+        }
+
+        // onValueChanged fires when it changes.
+        public bool isOn
+        {
+            get => m_IsOn;
+            set => Set(value, true);
+        }
+
+        public void SetIsOnWithoutNotify(bool value)
+        {
+            Set(value, false);
+        }
+
+        private void Set(bool value, bool sendCallback)
+        {
+            if (m_IsOn == value)
+            {
+                return;
+            }
+            m_IsOn = value;
+            if (sendCallback)
+            {
+                m_OnValueChanged.Invoke(value);
+            }
+        }
+
+        public virtual void OnPointerClick(PointerEventData eventData)
+        {
+            if ((eventData == null || eventData.button == PointerEventData.InputButton.Left) && IsActive() && IsInteractable())
+            {
+                isOn = !isOn;
+            }
+        }
+
+        public virtual void OnSubmit(BaseEventData eventData)
+        {
+            if (IsActive() && IsInteractable())
+            {
+                isOn = !isOn;
+            }
+        }
+    }
+
     public class Slider : Selectable
     {
         [Serializable]
@@ -256,12 +308,6 @@ namespace UnityEngine.UI
             set => Set(value, true);
         }
 
-        public float normalizedValue
-        {
-            get => Mathf.Approximately(m_MinValue, m_MaxValue) ? 0f : Mathf.InverseLerp(m_MinValue, m_MaxValue, value);
-            set => this.value = Mathf.Lerp(m_MinValue, m_MaxValue, value);
-        }
-
         public virtual void SetValueWithoutNotify(float input)
         {
             Set(input, false);
@@ -288,35 +334,13 @@ namespace UnityEngine.UI
 
     public class InputField : Selectable, IPointerClickHandler
     {
-        [Serializable]
-        public class OnChangeEvent : UnityEvent<string>
-        {
-        }
-
         [SerializeField] protected string m_Text = "";
-        [SerializeField] private OnChangeEvent m_OnValueChanged = new OnChangeEvent();
         private bool focused;
 
-        public OnChangeEvent onValueChanged
-        {
-            get => m_OnValueChanged;
-            set => m_OnValueChanged = value;
-        }
-
-        // Setting it fires onValueChanged when it changes.
         public string text
         {
             get => m_Text;
-            set
-            {
-                string next = value ?? "";
-                if (next == m_Text)
-                {
-                    return;
-                }
-                m_Text = next;
-                m_OnValueChanged.Invoke(next);
-            }
+            set => m_Text = value ?? "";
         }
 
         public bool isFocused => focused;

@@ -36,16 +36,10 @@ namespace UnityEngine
     {
     }
 
-    public sealed class WaitForFixedUpdate : YieldInstruction
-    {
-    }
-
     public abstract class CustomYieldInstruction : IEnumerator
     {
         public abstract bool keepWaiting { get; }
-
         public object Current => null;
-
         public bool MoveNext() => keepWaiting;
 
         public virtual void Reset()
@@ -57,9 +51,9 @@ namespace UnityEngine
     {
         float until = -1f;
 
-        public float waitTime { get; set; }
-
         public WaitForSecondsRealtime(float time) => waitTime = time;
+
+        public float waitTime { get; set; }
 
         public override bool keepWaiting
         {
@@ -69,16 +63,11 @@ namespace UnityEngine
                 {
                     until = Time.unscaledTime + waitTime;
                 }
-                if (Time.unscaledTime < until)
-                {
-                    return true;
-                }
-                until = -1f;
-                return false;
+                bool wait = Time.unscaledTime < until;
+                until = wait ? until : -1f;
+                return wait;
             }
         }
-
-        public override void Reset() => until = -1f;
     }
 
     public sealed class WaitUntil : CustomYieldInstruction
@@ -101,16 +90,13 @@ namespace UnityEngine
 
     public class AsyncOperation : YieldInstruction
     {
-        Action<AsyncOperation> completedHandlers;
+        Action<AsyncOperation> handlers;
 
         public bool isDone { get; private set; }
-
         public float progress { get; internal set; }
-
         public bool allowSceneActivation { get; set; } = true;
 
-        public int priority { get; set; }
-
+        // A handler added after completion runs at once, as in the engine.
         public event Action<AsyncOperation> completed
         {
             add
@@ -121,33 +107,23 @@ namespace UnityEngine
                 }
                 else
                 {
-                    completedHandlers += value;
+                    handlers += value;
                 }
             }
-            remove => completedHandlers -= value;
+            remove => handlers -= value;
         }
 
-        internal void Complete()
+        internal AsyncOperation Complete()
         {
-            if (isDone)
-            {
-                return;
-            }
             isDone = true;
             progress = 1f;
-            var h = completedHandlers;
-            completedHandlers = null;
+            var h = handlers;
+            handlers = null;
             if (h != null)
             {
                 Engine.Guard(() => h(this));
             }
-        }
-
-        internal static AsyncOperation Done()
-        {
-            var op = new AsyncOperation();
-            op.Complete();
-            return op;
+            return this;
         }
     }
 
@@ -155,6 +131,7 @@ namespace UnityEngine
     {
         internal static readonly List<Coroutine> running = new List<Coroutine>();
 
+        // Runs the routine at once up to its first yield, like the engine.
         internal static Coroutine Start(MonoBehaviour owner, IEnumerator routine, string methodName)
         {
             if (routine == null)
@@ -182,21 +159,11 @@ namespace UnityEngine
             }
         }
 
-        internal static void StopAll(MonoBehaviour owner, Func<Coroutine, bool> match = null)
-        {
-            foreach (Coroutine co in running.ToArray())
-            {
-                if (co.owner == (object)owner && (match == null || match(co)))
-                {
-                    Stop(co);
-                }
-            }
-        }
+        internal static void StopAll(MonoBehaviour owner, Func<Coroutine, bool> match = null) => running.FindAll(co => (object)co.owner == owner && (match == null || match(co))).ForEach(Stop);
 
         static void Step(Coroutine co)
         {
             co.lastFrame = Engine.frameId;
-            co.waitingOn = null;
             while (!co.done)
             {
                 IEnumerator top = co.stack.Peek();
@@ -221,7 +188,6 @@ namespace UnityEngine
                     if (co.stack.Count == 0)
                     {
                         Stop(co);
-                        return;
                     }
                     continue;
                 }
@@ -235,34 +201,23 @@ namespace UnityEngine
                 {
                     continue;
                 }
-                if (cur is WaitForSeconds w)
-                {
-                    co.resumeAt = Time.time + w.seconds;
-                }
-                co.waitingOn = cur ?? co;
+                co.resumeAt = cur is WaitForSeconds w ? Time.time + w.seconds : 0f;
+                co.waitingOn = cur;
                 return;
             }
         }
 
-        static bool Ready(Coroutine co)
+        static bool Ready(Coroutine co) => co.waitingOn switch
         {
-            switch (co.waitingOn)
-            {
-                case WaitForSeconds _:
-                    return Time.time >= co.resumeAt;
-                case Coroutine c when c != co:
-                    return c.done;
-                case CustomYieldInstruction cy:
-                    return !cy.keepWaiting;
-                case AsyncOperation op:
-                    return op.isDone;
-                case WaitForEndOfFrame _:
-                    return false;
-                default:
-                    return true;
-            }
-        }
+            WaitForSeconds _ => Time.time >= co.resumeAt,
+            Coroutine c => c.done,
+            CustomYieldInstruction cy => !cy.keepWaiting,
+            AsyncOperation op => op.isDone,
+            WaitForEndOfFrame _ => false,
+            _ => true,
+        };
 
+        // Resumes the coroutines whose wait is over (not twice in a frame); at end of frame, those waiting for it.
         internal static void Resume(bool endOfFrame)
         {
             foreach (Coroutine co in running.ToArray())
@@ -271,30 +226,25 @@ namespace UnityEngine
                 {
                     continue;
                 }
-                if (!Object.Alive(co.owner) || !co.owner.gameObject.activeInHierarchy)
+                if (!co.owner || !co.owner.gameObject.activeInHierarchy)
                 {
                     Stop(co);
                     continue;
                 }
-                bool eof = co.waitingOn is WaitForEndOfFrame;
-                if (endOfFrame ? eof : (co.lastFrame != Engine.frameId && Guarded(co)))
+                bool go = false;
+                try
+                {
+                    go = endOfFrame ? co.waitingOn is WaitForEndOfFrame : co.lastFrame != Engine.frameId && Ready(co);
+                }
+                catch (Exception e)
+                {
+                    Debug.LogException(e);
+                    Stop(co);
+                }
+                if (go)
                 {
                     Step(co);
                 }
-            }
-        }
-
-        static bool Guarded(Coroutine co)
-        {
-            try
-            {
-                return Ready(co);
-            }
-            catch (Exception e)
-            {
-                Debug.LogException(e);
-                Stop(co);
-                return false;
             }
         }
     }

@@ -17,20 +17,15 @@ namespace UnityEngine
         internal static int frameId;
         static bool inFrame;
         static int deferDepth;
-        static readonly List<GameObject> deferred = new List<GameObject>();
-        static readonly List<GameObject> objects = new List<GameObject>();
-        static readonly List<Component> unstarted = new List<Component>();
-        static readonly List<Component> updaters = new List<Component>();
+        static readonly List<GameObject> deferred = new List<GameObject>(), objects = new List<GameObject>();
+        static readonly List<Component> unstarted = new List<Component>(), updaters = new List<Component>();
         static readonly List<(Object obj, float due)> pendingDestroys = new List<(Object, float)>();
         static readonly FrameSyncContext syncContext = new FrameSyncContext();
 
-        // Host-facing
-
-        public static bool InFrame => inFrame;
-
+        // One frame, in the engine's order (see the contract's runtime rules).
         public static void Frame(float deltaTime = FrameTime)
         {
-            EnsureContext();
+            SynchronizationContext.SetSynchronizationContext(syncContext);
             if (inFrame)
             {
                 throw new InvalidOperationException("Engine.Frame called from inside a frame");
@@ -42,13 +37,11 @@ namespace UnityEngine
                 Time.BeginFrame(deltaTime);
                 syncContext.Pump();
                 RunStarts();
-                Time.inFixedTimeStep = true;
                 RunStage(m => m.FixedUpdate);
-                Time.inFixedTimeStep = false;
                 Physics.Step(Time.deltaTime);
                 RunStage(m => m.Update);
                 CoroutineRunner.Resume(false);
-                MonoBehaviour.RunInvokes();
+                MonoBehaviour.RunTimers();
                 RunStage(m => m.LateUpdate);
                 CoroutineRunner.Resume(true);
                 RunDestroys();
@@ -61,40 +54,15 @@ namespace UnityEngine
             finally
             {
                 inFrame = false;
-                Time.inFixedTimeStep = false;
-            }
-        }
-
-        public static void Frames(int count, float deltaTime = FrameTime)
-        {
-            for (int i = 0; i < count; i++)
-            {
-                Frame(deltaTime);
-            }
-        }
-
-        public static void Deferred(Action build)
-        {
-            deferDepth++;
-            try
-            {
-                build();
-            }
-            finally
-            {
-                EndDefer();
             }
         }
 
         public static void Reset()
         {
-            EnsureContext();
-            foreach (GameObject go in objects.ToArray())
+            SynchronizationContext.SetSynchronizationContext(syncContext);
+            foreach (GameObject go in objects.Where(o => !o.isAsset && (object)o.transformRef.parentRef == null).ToList())
             {
-                if (!go.destroyed && !go.isAsset && go.transformRef.parentRef == null)
-                {
-                    DestroyNow(go);
-                }
+                DestroyNow(go);
             }
             objects.RemoveAll(o => o.destroyed || !o.isAsset);
             deferred.Clear();
@@ -103,7 +71,7 @@ namespace UnityEngine
             updaters.Clear();
             pendingDestroys.Clear();
             CoroutineRunner.running.Clear();
-            MonoBehaviour.invokes.Clear();
+            MonoBehaviour.ClearTimers();
             Physics.ResetState();
             SceneManager.ResetState();
             Time.ResetState();
@@ -113,23 +81,12 @@ namespace UnityEngine
             syncContext.Clear();
         }
 
-        static void EnsureContext()
-        {
-            if (SynchronizationContext.Current != syncContext)
-            {
-                SynchronizationContext.SetSynchronizationContext(syncContext);
-            }
-        }
-
         // Registration and activation
 
         internal static void RegisterObject(GameObject go)
         {
             objects.Add(go);
-            if (deferDepth > 0)
-            {
-                deferred.Add(go);
-            }
+            Defer(go);
         }
 
         internal static void Attach(GameObject go, Component c)
@@ -138,16 +95,7 @@ namespace UnityEngine
             go.components.Add(c);
         }
 
-        internal static IEnumerable<GameObject> LiveObjects(bool includeInactive)
-        {
-            foreach (GameObject go in objects.ToArray())
-            {
-                if (!go.destroyed && !go.isAsset && (includeInactive || go.activeInHierarchy))
-                {
-                    yield return go;
-                }
-            }
-        }
+        internal static IEnumerable<GameObject> LiveObjects(bool includeInactive) => objects.Where(go => !go.destroyed && !go.isAsset && (includeInactive || go.activeInHierarchy)).ToList();
 
         internal static void BeginDefer() => deferDepth++;
 
@@ -164,51 +112,31 @@ namespace UnityEngine
                 deferred.Clear();
                 foreach (GameObject go in batch)
                 {
-                    ActivateObject(go);
+                    Activate(go, go.components.ToArray());
                 }
             }
         }
 
-        internal static void ComponentAdded(Component c)
+        static bool Defer(GameObject go)
         {
-            GameObject go = c.owner;
-            if (go.isAsset)
+            if (deferDepth > 0 && !deferred.Contains(go))
             {
-                return;
+                deferred.Add(go);
             }
-            if (deferDepth > 0)
-            {
-                if (!deferred.Contains(go))
-                {
-                    deferred.Add(go);
-                }
-                return;
-            }
-            ActivateComponents(go, new[] { c });
+            return deferDepth > 0;
         }
 
-        static void ActivateObject(GameObject go) => ActivateComponents(go, go.components.ToArray());
+        internal static void ComponentAdded(Component c) => Activate(c.owner, new[] { c });
 
-        static void ActivateComponents(GameObject go, Component[] comps)
+        // Awake (once) then OnEnable for the given components of an object active in hierarchy.
+        static void Activate(GameObject go, Component[] comps)
         {
-            if (go.destroyed || go.isAsset || !go.activeInHierarchy)
+            if (go.destroyed || go.isAsset || !go.activeInHierarchy || Defer(go))
             {
                 return;
             }
-            if (deferDepth > 0)
+            foreach (Component c in comps.Where(c => !c.awoken && !c.destroyed))
             {
-                if (!deferred.Contains(go))
-                {
-                    deferred.Add(go);
-                }
-                return;
-            }
-            foreach (Component c in comps)
-            {
-                if (c.awoken || c.destroyed)
-                {
-                    continue;
-                }
                 if (!go.activeInHierarchy)
                 {
                     return;
@@ -224,52 +152,55 @@ namespace UnityEngine
             }
             foreach (Component c in comps)
             {
-                if (c.awoken && !c.destroyed && !c.enableNotified && c.EnabledSelf && go.activeInHierarchy)
-                {
-                    c.enableNotified = true;
-                    CallMessage(c, Messages.Of(c.GetType()).OnEnable, null);
-                }
+                Notify(c, true);
+            }
+        }
+
+        // Sends OnEnable/OnDisable when the component's effective enabled state changes.
+        static void Notify(Component c, bool enable)
+        {
+            if (enable ? c.awoken && !c.destroyed && !c.enableNotified && c.EnabledSelf && c.owner.activeInHierarchy : c.enableNotified)
+            {
+                c.enableNotified = enable;
+                CallMessage(c, enable ? Messages.Of(c.GetType()).OnEnable : Messages.Of(c.GetType()).OnDisable, null);
+            }
+        }
+
+        internal static void EnabledChanged(Component c)
+        {
+            if (!c.destroyed && c.awoken && c.owner?.isAsset == false)
+            {
+                Notify(c, c.EnabledSelf);
             }
         }
 
         internal static void HierarchyActiveChanged(GameObject go, bool was)
         {
-            bool now = go.activeInHierarchy;
-            if (was == now || go.isAsset)
+            if (was == go.activeInHierarchy || go.isAsset)
             {
                 return;
             }
-            if (now)
+            foreach (GameObject d in ActiveSubtree(go, new List<GameObject>()))
             {
-                foreach (GameObject d in ActiveSubtree(go))
+                if (!was)
                 {
-                    ActivateObject(d);
+                    Activate(d, d.components.ToArray());
                 }
-            }
-            else
-            {
-                foreach (GameObject d in ActiveSubtree(go))
+                else
                 {
                     Deactivate(d);
                 }
             }
         }
 
-        static List<GameObject> ActiveSubtree(GameObject go)
+        // The object and the descendants whose own active flags are all set.
+        static List<GameObject> ActiveSubtree(GameObject g, List<GameObject> list)
         {
-            var list = new List<GameObject>();
-            void Walk(GameObject g)
+            list.Add(g);
+            foreach (Transform c in g.transformRef.children.Where(c => c.owner.activeSelf).ToList())
             {
-                list.Add(g);
-                foreach (Transform c in g.transformRef.children)
-                {
-                    if (c.gameObject.activeSelf)
-                    {
-                        Walk(c.gameObject);
-                    }
-                }
+                ActiveSubtree(c.owner, list);
             }
-            Walk(go);
             return list;
         }
 
@@ -277,11 +208,7 @@ namespace UnityEngine
         {
             foreach (Component c in go.components.ToArray())
             {
-                if (c.enableNotified && !c.destroyed)
-                {
-                    c.enableNotified = false;
-                    CallMessage(c, Messages.Of(c.GetType()).OnDisable, null);
-                }
+                Notify(c, false);
                 if (c is MonoBehaviour mb)
                 {
                     CoroutineRunner.StopAll(mb);
@@ -289,33 +216,13 @@ namespace UnityEngine
             }
         }
 
-        internal static void EnabledChanged(Component c)
-        {
-            GameObject go = c.owner;
-            if (go == null || c.destroyed || !c.awoken || go.isAsset || !go.activeInHierarchy)
-            {
-                return;
-            }
-            if (c.EnabledSelf && !c.enableNotified)
-            {
-                c.enableNotified = true;
-                CallMessage(c, Messages.Of(c.GetType()).OnEnable, null);
-            }
-            else if (!c.EnabledSelf && c.enableNotified)
-            {
-                c.enableNotified = false;
-                CallMessage(c, Messages.Of(c.GetType()).OnDisable, null);
-            }
-        }
-
         internal static Component SwapToRect(GameObject go)
         {
             Transform old = go.transformRef;
             var rt = new RectTransform { owner = go, localPos = old.localPos, localRot = old.localRot, localScl = old.localScl, parentRef = old.parentRef };
-            if (old.parentRef != null)
+            if ((object)old.parentRef != null)
             {
-                int i = old.parentRef.children.IndexOf(old);
-                old.parentRef.children[i] = rt;
+                old.parentRef.children[old.parentRef.children.IndexOf(old)] = rt;
             }
             foreach (Transform child in old.children)
             {
@@ -328,26 +235,20 @@ namespace UnityEngine
             return rt;
         }
 
+        // [RequireComponent] types are added first; UI components (or a required RectTransform) switch the Transform to a RectTransform.
         internal static void EnsureRequired(GameObject go, Type type)
         {
             bool ui = false;
-            for (Type t = type; t != null && t != typeof(MonoBehaviour); t = t.BaseType)
+            for (Type t = type; t != null; t = t.BaseType)
             {
                 ui |= t.Namespace == "UnityEngine.UI" || t.Namespace == "TMPro" || t.Name == "Canvas";
             }
             foreach (RequireComponent rc in type.GetCustomAttributes(typeof(RequireComponent), true))
             {
-                foreach (Type req in new[] { rc.m_Type0, rc.m_Type1, rc.m_Type2 })
+                foreach (Type req in new[] { rc.m_Type0, rc.m_Type1, rc.m_Type2 }.Where(r => r != null))
                 {
-                    if (req == null)
-                    {
-                        continue;
-                    }
-                    if (req == typeof(RectTransform))
-                    {
-                        ui = true;
-                    }
-                    else if (!typeof(Transform).IsAssignableFrom(req) && !req.IsAbstract && go.GetComponent(req) == null)
+                    ui |= req == typeof(RectTransform);
+                    if (!typeof(Transform).IsAssignableFrom(req) && !req.IsAbstract && go.GetComponent(req) == null)
                     {
                         go.AddComponent(req);
                     }
@@ -361,30 +262,23 @@ namespace UnityEngine
 
         // Frame stages
 
+        static bool Runs(Component c) => !c.destroyed && c.EnabledSelf && !c.owner.isAsset && c.owner.activeInHierarchy;
+
         static void RunStarts()
         {
-            for (int pass = 0; pass < 100 && unstarted.Count > 0; pass++)
+            for (int pass = 0; pass < 100; pass++)
             {
-                bool any = false;
-                foreach (Component c in unstarted.ToArray())
+                unstarted.RemoveAll(c => c.destroyed);
+                var ready = unstarted.Where(Runs).ToList();
+                if (ready.Count == 0)
                 {
-                    if (c.destroyed)
-                    {
-                        unstarted.Remove(c);
-                        continue;
-                    }
-                    if (c.started || !c.EnabledSelf || c.owner.isAsset || !c.owner.activeInHierarchy)
-                    {
-                        continue;
-                    }
-                    c.started = true;
-                    any = true;
-                    unstarted.Remove(c);
-                    CallMessage(c, Messages.Of(c.GetType()).Start, null);
+                    return;
                 }
-                if (!any)
+                foreach (Component c in ready)
                 {
-                    break;
+                    c.started = true;
+                    RemoveRef(unstarted, c);
+                    CallMessage(c, Messages.Of(c.GetType()).Start, null);
                 }
             }
         }
@@ -393,103 +287,83 @@ namespace UnityEngine
         {
             foreach (Component c in updaters.ToArray())
             {
-                if (c.destroyed || !c.started || !c.EnabledSelf || c.owner.isAsset || !c.owner.activeInHierarchy)
+                if (c.started && Runs(c))
                 {
-                    continue;
-                }
-                MethodInfo m = pick(Messages.Of(c.GetType()));
-                if (m != null)
-                {
-                    CallMessage(c, m, null);
+                    CallMessage(c, pick(Messages.Of(c.GetType())), null);
                 }
             }
         }
 
         // Destroy
 
-        internal static void QueueDestroy(Object obj, float t)
-        {
-            pendingDestroys.Add((obj, Time.time + Math.Max(0f, t)));
-        }
+        internal static void QueueDestroy(Object obj, float t) => pendingDestroys.Add((obj, Time.time + Math.Max(0f, t)));
 
         static void RunDestroys()
         {
             for (int pass = 0; pass < 10; pass++)
             {
-                var due = pendingDestroys.Where(p => p.due <= Time.time || p.obj.destroyed).ToList();
+                var due = pendingDestroys.Where(p => p.due <= Time.time).ToList();
                 if (due.Count == 0)
                 {
                     return;
                 }
-                pendingDestroys.RemoveAll(p => due.Contains(p));
-                foreach (var p in due)
-                {
-                    DestroyNow(p.obj);
-                }
+                pendingDestroys.RemoveAll(p => due.Exists(d => ReferenceEquals(d.obj, p.obj)));
+                due.ForEach(p => DestroyNow(p.obj));
             }
         }
 
+        // OnDisable on what was enabled, then OnDestroy on what had awoken, children too.
         internal static void DestroyNow(Object obj)
         {
             if (!Object.Alive(obj))
             {
                 return;
             }
-            if (obj is GameObject go)
+            if (obj is Transform)
             {
-                if (!go.isAsset && go.activeInHierarchy)
-                {
-                    foreach (GameObject d in ActiveSubtree(go))
-                    {
-                        Deactivate(d);
-                    }
-                }
-                foreach (GameObject d in GameObject.Descendants(go).ToList())
-                {
-                    foreach (Component c in d.components.ToArray())
-                    {
-                        if (c.awoken && !c.destroyed)
-                        {
-                            CallMessage(c, Messages.Of(c.GetType()).OnDestroy, null);
-                        }
-                        c.destroyed = true;
-                        if (c is MonoBehaviour mb)
-                        {
-                            CoroutineRunner.StopAll(mb);
-                        }
-                    }
-                    d.destroyed = true;
-                }
-                go.transformRef.parentRef?.children.Remove(go.transformRef);
+                Debug.LogError("Destroying the transform component is not allowed.");
+                return;
             }
-            else if (obj is Component comp)
+            GameObject go = obj as GameObject;
+            if (go != null && go.activeInHierarchy && !go.isAsset)
             {
-                if (comp is Transform)
+                ActiveSubtree(go, new List<GameObject>()).ForEach(Deactivate);
+            }
+            var comps = go != null ? GameObject.Descendants(go).SelectMany(d => d.components).ToList() : new List<Component>();
+            if (obj is Component comp)
+            {
+                Notify(comp, false);
+                comps.Add(comp);
+            }
+            foreach (Component c in comps.Where(c => !c.destroyed))
+            {
+                if (c.awoken)
                 {
-                    Debug.LogError("Destroying the transform component is not allowed.");
-                    return;
+                    CallMessage(c, Messages.Of(c.GetType()).OnDestroy, null);
                 }
-                if (comp.enableNotified)
-                {
-                    comp.enableNotified = false;
-                    CallMessage(comp, Messages.Of(comp.GetType()).OnDisable, null);
-                }
-                if (comp.awoken)
-                {
-                    CallMessage(comp, Messages.Of(comp.GetType()).OnDestroy, null);
-                }
-                comp.destroyed = true;
-                comp.owner?.components.Remove(comp);
-                if (comp is MonoBehaviour mb)
+                c.destroyed = true;
+                if (c is MonoBehaviour mb)
                 {
                     CoroutineRunner.StopAll(mb);
                 }
             }
+            if (go != null)
+            {
+                GameObject.Descendants(go).ForEach(d => d.destroyed = true);
+                if ((object)go.transformRef.parentRef != null)
+                {
+                    RemoveRef(go.transformRef.parentRef.children, go.transformRef);
+                }
+            }
+            else if (obj is Component c && c.owner != null)
+            {
+                RemoveRef(c.owner.components, c);
+            }
             else
             {
-                CallMessage(obj, Messages.Of(obj.GetType()).OnDestroy, null);
-                obj.destroyed = true;
+                CallMessage(obj, FindMethod(obj.GetType(), "OnDestroy", 0), null);
             }
+            obj.destroyed = true;
         }
 
         // Messages
@@ -497,8 +371,7 @@ namespace UnityEngine
         internal sealed class Messages
         {
             static readonly ConcurrentDictionary<Type, Messages> cache = new ConcurrentDictionary<Type, Messages>();
-            internal MethodInfo Awake, OnEnable, OnDisable, Start, Update, FixedUpdate, LateUpdate, OnDestroy;
-            internal MethodInfo OnTriggerEnter, OnTriggerStay, OnTriggerExit, OnControllerColliderHit;
+            internal MethodInfo Awake, OnEnable, OnDisable, Start, Update, FixedUpdate, LateUpdate, OnDestroy, OnTriggerEnter, OnTriggerStay, OnTriggerExit;
 
             internal static Messages Of(Type t) => cache.GetOrAdd(t, type => new Messages
             {
@@ -513,34 +386,32 @@ namespace UnityEngine
                 OnTriggerEnter = FindMethod(type, "OnTriggerEnter", 1),
                 OnTriggerStay = FindMethod(type, "OnTriggerStay", 1),
                 OnTriggerExit = FindMethod(type, "OnTriggerExit", 1),
-                OnControllerColliderHit = FindMethod(type, "OnControllerColliderHit", 1),
             });
         }
+
+        internal static bool IsCoreBase(Type t) => t == typeof(object) || t == typeof(ValueType) || t == typeof(Object) || t == typeof(Component)
+            || t == typeof(Behaviour) || t == typeof(MonoBehaviour) || t == typeof(ScriptableObject) || t == typeof(Transform);
 
         static readonly ConcurrentDictionary<(Type, string, int), MethodInfo> methodCache = new ConcurrentDictionary<(Type, string, int), MethodInfo>();
 
-        // Finds an instance method by name on the most derived class first (private and inherited ones too).
-        // paramCount -1 accepts zero or one parameter.
-        internal static MethodInfo FindMethod(Type type, string name, int paramCount = -1)
+        // An instance method by name, most derived class first, private and inherited ones too; paramCount -1 takes zero or one parameter.
+        internal static MethodInfo FindMethod(Type type, string name, int paramCount = -1) => methodCache.GetOrAdd((type, name, paramCount), key =>
         {
-            return methodCache.GetOrAdd((type, name, paramCount), key =>
+            for (Type t = key.Item1; t != null && !IsCoreBase(t); t = t.BaseType)
             {
-                for (Type t = key.Item1; t != null && t != typeof(MonoBehaviour) && t != typeof(Behaviour) && t != typeof(Component)
-                    && t != typeof(Object) && t != typeof(ScriptableObject) && t != typeof(object); t = t.BaseType)
+                foreach (MethodInfo m in t.GetMethods(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
                 {
-                    foreach (MethodInfo m in t.GetMethods(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
+                    int n = m.GetParameters().Length;
+                    if (m.Name == name && !m.IsGenericMethodDefinition && (paramCount < 0 ? n <= 1 : n == paramCount))
                     {
-                        int n = m.GetParameters().Length;
-                        if (m.Name == key.Item2 && !m.IsGenericMethodDefinition && (key.Item3 < 0 ? n <= 1 : n == key.Item3))
-                        {
-                            return m;
-                        }
+                        return m;
                     }
                 }
-                return null;
-            });
-        }
+            }
+            return null;
+        });
 
+        // Calls a script method, logging what it throws; a returned IEnumerator runs as a coroutine.
         internal static bool CallMessage(Object target, MethodInfo m, object arg)
         {
             if (m == null)
@@ -567,12 +438,18 @@ namespace UnityEngine
             bool any = false;
             foreach (Component c in go.components.ToArray())
             {
-                if (!c.destroyed && c is MonoBehaviour)
-                {
-                    any |= CallMessage(c, FindMethod(c.GetType(), method), arg);
-                }
+                any |= c is MonoBehaviour && !c.destroyed && CallMessage(c, FindMethod(c.GetType(), method), arg);
             }
             return any;
+        }
+
+        internal static void RemoveRef<T>(List<T> list, T item) where T : class
+        {
+            int i = list.FindIndex(x => ReferenceEquals(x, item));
+            if (i >= 0)
+            {
+                list.RemoveAt(i);
+            }
         }
 
         internal static void Guard(Action a)
@@ -587,15 +464,15 @@ namespace UnityEngine
             }
         }
 
+        // Continuations of `await` in scripts are queued here and run at the start of the next frame.
         sealed class FrameSyncContext : SynchronizationContext
         {
             readonly ConcurrentQueue<(SendOrPostCallback, object)> queue = new ConcurrentQueue<(SendOrPostCallback, object)>();
 
             public override void Post(SendOrPostCallback d, object state) => queue.Enqueue((d, state));
-
             public override void Send(SendOrPostCallback d, object state) => d(state);
-
             public override SynchronizationContext CreateCopy() => this;
+            internal void Clear() => queue.Clear();
 
             internal void Pump()
             {
@@ -604,8 +481,6 @@ namespace UnityEngine
                     Guard(() => item.Item1(item.Item2));
                 }
             }
-
-            internal void Clear() => queue.Clear();
         }
     }
 }

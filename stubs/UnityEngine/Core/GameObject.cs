@@ -17,47 +17,39 @@ namespace UnityEngine
         bool active = true;
         string tagValue = "Untagged";
 
-        public GameObject() : this("New Game Object")
-        {
-        }
-
-        public GameObject(string name) : this(name, Array.Empty<Type>())
-        {
-        }
-
-        public GameObject(string name, params Type[] components)
+        public GameObject(string name = "New Game Object", params Type[] components)
         {
             this.name = name;
             sceneData = SceneManager.SceneForNewObject();
-            bool rect = components != null && components.Contains(typeof(RectTransform));
             Engine.RegisterObject(this);
-            transformRef = rect ? new RectTransform() : new Transform();
+            transformRef = components.Contains(typeof(RectTransform)) ? new RectTransform() : new Transform();
             Engine.Attach(this, transformRef);
-            if (components != null)
+            foreach (Type t in components.Where(t => !typeof(Transform).IsAssignableFrom(t)))
             {
-                foreach (Type t in components)
-                {
-                    if (!typeof(Transform).IsAssignableFrom(t))
-                    {
-                        AddComponent(t);
-                    }
-                }
+                AddComponent(t);
             }
         }
 
         public Transform transform => transformRef;
-
         public GameObject gameObject => this;
-
         public bool activeSelf => active;
+        public int layer { get; set; }
+        public Scene scene => new Scene(transformRef.root.gameObject.sceneData);
+        public bool CompareTag(string tag) => tagValue == tag;
+
+        public string tag
+        {
+            get => tagValue;
+            set => tagValue = string.IsNullOrEmpty(value) ? "Untagged" : value;
+        }
 
         public bool activeInHierarchy
         {
             get
             {
-                for (Transform t = transformRef; t != null; t = t.parentRef)
+                for (Transform t = transformRef; (object)t != null; t = t.parentRef)
                 {
-                    if (!t.gameObject.active)
+                    if (!t.owner.active)
                     {
                         return false;
                     }
@@ -68,32 +60,15 @@ namespace UnityEngine
 
         public void SetActive(bool value)
         {
-            if (active == value || destroyed)
+            if (active != value && !destroyed)
             {
-                return;
+                bool was = activeInHierarchy;
+                active = value;
+                Engine.HierarchyActiveChanged(this, was);
             }
-            bool was = activeInHierarchy;
-            active = value;
-            Engine.HierarchyActiveChanged(this, was);
         }
 
         internal void SetActiveRaw(bool value) => active = value;
-
-        public string tag
-        {
-            get => tagValue;
-            set => tagValue = string.IsNullOrEmpty(value) ? "Untagged" : value;
-        }
-
-        public bool CompareTag(string tag) => tagValue == tag;
-
-        public int layer { get; set; }
-
-        public bool isStatic { get; set; }
-
-        public Scene scene => new Scene(transformRef.root.gameObject.sceneData);
-
-        // Components
 
         public T AddComponent<T>() where T : Component => (T)AddComponent(typeof(T));
 
@@ -101,17 +76,7 @@ namespace UnityEngine
         {
             if (typeof(Transform).IsAssignableFrom(componentType))
             {
-                if (componentType == typeof(RectTransform) && !(transformRef is RectTransform))
-                {
-                    return Engine.SwapToRect(this);
-                }
-                Debug.LogError("Can't add component '" + componentType.Name + "' because one of its kind already exists");
-                return null;
-            }
-            if (componentType.IsAbstract)
-            {
-                Debug.LogError("Cannot add component of abstract type " + componentType.Name);
-                return null;
+                return componentType == typeof(RectTransform) ? Engine.SwapToRect(this) : null;
             }
             Engine.EnsureRequired(this, componentType);
             var c = (Component)Activator.CreateInstance(componentType, true);
@@ -121,20 +86,7 @@ namespace UnityEngine
         }
 
         public T GetComponent<T>() => (T)(object)GetComponent(typeof(T));
-
-        public Component GetComponent(Type type)
-        {
-            foreach (Component c in components)
-            {
-                if (!c.destroyed && type.IsInstanceOfType(c))
-                {
-                    return c;
-                }
-            }
-            return null;
-        }
-
-        public Component GetComponent(string type) => components.FirstOrDefault(c => !c.destroyed && c.GetType().Name == type);
+        public Component GetComponent(Type type) => components.FirstOrDefault(c => !c.destroyed && type.IsInstanceOfType(c));
 
         public bool TryGetComponent<T>(out T component)
         {
@@ -142,108 +94,53 @@ namespace UnityEngine
             return component != null;
         }
 
-        public bool TryGetComponent(Type type, out Component component)
+        public T[] GetComponents<T>() => Collect<T>(new[] { this }, false).ToArray();
+        public T GetComponentInChildren<T>(bool includeInactive = false) => Collect<T>(Descendants(this), !includeInactive).FirstOrDefault();
+        public T[] GetComponentsInChildren<T>(bool includeInactive = false) => Collect<T>(Descendants(this), !includeInactive).ToArray();
+        public T GetComponentInParent<T>(bool includeInactive = false) => Collect<T>(Ancestors(), !includeInactive).FirstOrDefault();
+        public T[] GetComponentsInParent<T>(bool includeInactive = false) => Collect<T>(Ancestors(), !includeInactive).ToArray();
+
+        IEnumerable<T> Collect<T>(IEnumerable<GameObject> objs, bool activeOnly)
         {
-            component = GetComponent(type);
-            return component != null;
-        }
-
-        public T[] GetComponents<T>() => Collect<T>(typeof(T), false, false, true).ToArray();
-
-        public Component[] GetComponents(Type type) => Collect<Component>(type, false, false, true).ToArray();
-
-        public void GetComponents<T>(List<T> results)
-        {
-            results.Clear();
-            results.AddRange(GetComponents<T>());
-        }
-
-        public T GetComponentInChildren<T>() => GetComponentInChildren<T>(false);
-
-        public T GetComponentInChildren<T>(bool includeInactive) => Collect<T>(typeof(T), true, false, includeInactive).FirstOrDefault();
-
-        public Component GetComponentInChildren(Type type, bool includeInactive = false) => Collect<Component>(type, true, false, includeInactive).FirstOrDefault();
-
-        public T[] GetComponentsInChildren<T>() => GetComponentsInChildren<T>(false);
-
-        public T[] GetComponentsInChildren<T>(bool includeInactive) => Collect<T>(typeof(T), true, false, includeInactive).ToArray();
-
-        public void GetComponentsInChildren<T>(bool includeInactive, List<T> results)
-        {
-            results.Clear();
-            results.AddRange(GetComponentsInChildren<T>(includeInactive));
-        }
-
-        public void GetComponentsInChildren<T>(List<T> results) => GetComponentsInChildren(false, results);
-
-        public Component[] GetComponentsInChildren(Type type, bool includeInactive = false) => Collect<Component>(type, true, false, includeInactive).ToArray();
-
-        public T GetComponentInParent<T>() => GetComponentInParent<T>(false);
-
-        public T GetComponentInParent<T>(bool includeInactive) => Collect<T>(typeof(T), false, true, includeInactive).FirstOrDefault();
-
-        public Component GetComponentInParent(Type type, bool includeInactive = false) => Collect<Component>(type, false, true, includeInactive).FirstOrDefault();
-
-        public T[] GetComponentsInParent<T>() => GetComponentsInParent<T>(false);
-
-        public T[] GetComponentsInParent<T>(bool includeInactive) => Collect<T>(typeof(T), false, true, includeInactive).ToArray();
-
-        IEnumerable<T> Collect<T>(Type type, bool children, bool parents, bool includeInactive)
-        {
-            IEnumerable<GameObject> objs = new[] { this };
-            if (children)
-            {
-                objs = Descendants(this);
-            }
-            else if (parents)
-            {
-                objs = Ancestors();
-            }
             foreach (GameObject go in objs)
             {
-                if ((children || parents) && !includeInactive && !go.activeInHierarchy)
+                if (activeOnly && !go.activeInHierarchy)
                 {
                     continue;
                 }
-                foreach (Component c in go.components)
+                foreach (Component c in go.components.ToArray())
                 {
-                    if (!c.destroyed && type.IsInstanceOfType(c))
+                    if (!c.destroyed && c is T t)
                     {
-                        yield return (T)(object)c;
+                        yield return t;
                     }
                 }
             }
         }
 
-        internal static IEnumerable<GameObject> Descendants(GameObject go)
+        // The object and everything under it, depth first.
+        internal static List<GameObject> Descendants(GameObject go, List<GameObject> list = null)
         {
-            yield return go;
-            foreach (Transform child in go.transformRef.children.ToArray())
+            list ??= new List<GameObject>();
+            list.Add(go);
+            foreach (Transform c in go.transformRef.children.ToArray())
             {
-                foreach (GameObject d in Descendants(child.gameObject))
-                {
-                    yield return d;
-                }
+                Descendants(c.owner, list);
             }
+            return list;
         }
 
-        IEnumerable<GameObject> Ancestors()
+        List<GameObject> Ancestors()
         {
-            for (Transform t = transformRef; t != null; t = t.parentRef)
+            var list = new List<GameObject>();
+            for (Transform t = transformRef; (object)t != null; t = t.parentRef)
             {
-                yield return t.gameObject;
+                list.Add(t.owner);
             }
+            return list;
         }
 
-        // Messages
-
-        public void SendMessage(string methodName) => SendMessage(methodName, null, SendMessageOptions.RequireReceiver);
-
-        public void SendMessage(string methodName, object value) => SendMessage(methodName, value, SendMessageOptions.RequireReceiver);
-
-        public void SendMessage(string methodName, SendMessageOptions options) => SendMessage(methodName, null, options);
-
-        public void SendMessage(string methodName, object value, SendMessageOptions options)
+        public void SendMessage(string methodName, object value = null, SendMessageOptions options = SendMessageOptions.RequireReceiver)
         {
             if (!Engine.SendToObject(this, methodName, value) && options == SendMessageOptions.RequireReceiver)
             {
@@ -251,48 +148,20 @@ namespace UnityEngine
             }
         }
 
-        public void BroadcastMessage(string methodName, object parameter = null, SendMessageOptions options = SendMessageOptions.RequireReceiver)
-        {
-            bool any = false;
-            foreach (GameObject go in Descendants(this).Where(g => g.activeInHierarchy).ToList())
-            {
-                any |= Engine.SendToObject(go, methodName, parameter);
-            }
-            if (!any && options == SendMessageOptions.RequireReceiver)
-            {
-                Debug.LogError("BroadcastMessage " + methodName + " has no receiver!");
-            }
-        }
-
-        public void BroadcastMessage(string methodName, SendMessageOptions options) => BroadcastMessage(methodName, null, options);
-
-        // Find
-
+        // Name, or a path "a/b/c" matched from the object up its parents ("/a/b" from a root); active objects only.
         public static GameObject Find(string name)
         {
-            if (string.IsNullOrEmpty(name))
-            {
-                return null;
-            }
-            bool rooted = name.StartsWith("/");
             string[] parts = name.Trim('/').Split('/');
             foreach (GameObject go in Engine.LiveObjects(false))
             {
-                if (go.name != parts[parts.Length - 1])
-                {
-                    continue;
-                }
                 Transform t = go.transformRef;
-                int i = parts.Length - 2;
-                for (; i >= 0; i--)
+                int i = parts.Length - 1;
+                while (i >= 0 && (object)t != null && t.owner.name == parts[i])
                 {
                     t = t.parentRef;
-                    if (t == null || t.name != parts[i])
-                    {
-                        break;
-                    }
+                    i--;
                 }
-                if (i < 0 && (!rooted || t.parentRef == null))
+                if (i < 0 && (!name.StartsWith("/") || (object)t == null))
                 {
                     return go;
                 }
@@ -301,9 +170,6 @@ namespace UnityEngine
         }
 
         public static GameObject FindGameObjectWithTag(string tag) => Engine.LiveObjects(false).FirstOrDefault(g => g.tagValue == tag);
-
-        public static GameObject FindWithTag(string tag) => FindGameObjectWithTag(tag);
-
         public static GameObject[] FindGameObjectsWithTag(string tag) => Engine.LiveObjects(false).Where(g => g.tagValue == tag).ToArray();
     }
 }

@@ -13,51 +13,32 @@ namespace UnityEngine
     {
         static readonly ConcurrentDictionary<Type, FieldInfo[]> cache = new ConcurrentDictionary<Type, FieldInfo[]>();
 
-        static bool IsCoreBase(Type t) => t == typeof(object) || t == typeof(Object) || t == typeof(Component) || t == typeof(Behaviour)
-            || t == typeof(MonoBehaviour) || t == typeof(ScriptableObject) || t == typeof(Transform) || t == typeof(ValueType);
-
-        // Fields per Unity's rules: public ones not marked [NonSerialized], or [SerializeField]; no static, const or readonly.
+        // Unity's rules: public fields not [NonSerialized], or [SerializeField] ones; no static or readonly; base classes first.
         internal static FieldInfo[] Of(Type type) => cache.GetOrAdd(type, t =>
         {
             var chain = new List<Type>();
-            for (Type c = t; c != null && !IsCoreBase(c); c = c.BaseType)
+            for (Type c = t; c != null && !Engine.IsCoreBase(c); c = c.BaseType)
             {
                 chain.Insert(0, c);
             }
-            var list = new List<FieldInfo>();
-            foreach (Type c in chain)
-            {
-                foreach (FieldInfo f in c.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
-                {
-                    bool marked = f.IsDefined(typeof(SerializeField)) || f.IsDefined(typeof(SerializeReference));
-                    if (f.IsInitOnly || (f.Attributes & FieldAttributes.NotSerialized) != 0 || !(f.IsPublic || marked))
-                    {
-                        continue;
-                    }
-                    if (IsSerializable(f.FieldType) || (marked && typeof(Delegate).IsAssignableFrom(f.FieldType)))
-                    {
-                        list.Add(f);
-                    }
-                }
-            }
-            return list.ToArray();
+            return chain.SelectMany(c => c.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
+                .Where(f => !f.IsInitOnly && (f.Attributes & FieldAttributes.NotSerialized) == 0
+                    && (f.IsPublic || f.IsDefined(typeof(SerializeField)) || f.IsDefined(typeof(SerializeReference))))
+                .Where(f => IsSerializable(f.FieldType) || (typeof(Delegate).IsAssignableFrom(f.FieldType) && !f.IsPublic))
+                .ToArray();
         });
 
-        internal static bool IsSerializable(Type t, int depth = 0)
+        internal static bool IsSerializable(Type t, bool inner = false)
         {
             if (t.IsPrimitive || t.IsEnum || t == typeof(string) || typeof(Object).IsAssignableFrom(t))
             {
                 return true;
             }
-            if (depth == 0 && t.IsArray && t.GetArrayRank() == 1)
+            if (!inner && (t.IsArray || (t.IsGenericType && t.GetGenericTypeDefinition() == typeof(List<>))))
             {
-                return IsSerializable(t.GetElementType(), 1);
+                return t.IsArray ? t.GetArrayRank() == 1 && IsSerializable(t.GetElementType(), true) : IsSerializable(t.GetGenericArguments()[0], true);
             }
-            if (depth == 0 && t.IsGenericType && t.GetGenericTypeDefinition() == typeof(List<>))
-            {
-                return IsSerializable(t.GetGenericArguments()[0], 1);
-            }
-            if (t.Assembly == typeof(object).Assembly || t.IsAbstract || t.IsInterface || t.IsGenericTypeDefinition || typeof(Delegate).IsAssignableFrom(t))
+            if (t.Assembly == typeof(object).Assembly || t.IsAbstract || t.IsInterface || t.ContainsGenericParameters || typeof(Delegate).IsAssignableFrom(t))
             {
                 return false;
             }
@@ -79,9 +60,10 @@ namespace UnityEngine
 
     static class Cloner
     {
+        // Clones the whole hierarchy of a GameObject (or of a Component's object), or copies any other Object's serialized fields.
         internal static Object Clone(Object original, Transform parent, bool worldStays, Vector3? pos, Quaternion? rot)
         {
-            if (!Object.Alive(original))
+            if (!original)
             {
                 throw new ArgumentException("The Object you want to instantiate is null.");
             }
@@ -98,29 +80,20 @@ namespace UnityEngine
             Engine.BeginDefer();
             try
             {
-                GameObject root = CloneTree(src, map, null);
-                foreach (var pair in map.ToArray())
+                Transform t = CloneTree(src, map, null).transform;
+                foreach (var pair in map.Where(p => p.Key is Component && !(p.Key is Transform)).ToList())
                 {
-                    if (pair.Key is Component c && !(c is Transform))
-                    {
-                        CopyFields(pair.Key, pair.Value, map, 0);
-                    }
+                    CopyFields(pair.Key, pair.Value, map, 0);
                 }
-                root.name = src.name + "(Clone)";
-                Transform t = root.transform;
+                t.owner.name = src.name + "(Clone)";
                 if (parent != null)
                 {
                     t.SetParent(parent, false);
                 }
-                if (pos.HasValue)
+                if (pos.HasValue || (parent != null && worldStays))
                 {
-                    t.position = pos.Value;
-                    t.rotation = rot.Value;
-                }
-                else if (parent != null && worldStays)
-                {
-                    t.position = src.transform.position;
-                    t.rotation = src.transform.rotation;
+                    t.position = pos ?? src.transform.position;
+                    t.rotation = rot ?? src.transform.rotation;
                 }
                 return (Object)map[original];
             }
@@ -136,28 +109,20 @@ namespace UnityEngine
             go.SetActiveRaw(src.activeSelf);
             go.tag = src.tag;
             go.layer = src.layer;
-            go.hideFlags = src.hideFlags;
-            map[src] = go;
-            map[src.transform] = go.transform;
             Transform st = src.transform, dt = go.transform;
+            map[src] = go;
+            map[st] = dt;
             dt.localPos = st.localPos;
             dt.localRot = st.localRot;
             dt.localScl = st.localScl;
-            if (st is RectTransform srt)
-            {
-                ((RectTransform)dt).CopyRectFrom(srt);
-            }
+            (dt as RectTransform)?.CopyRectFrom((RectTransform)st);
             if (parent != null)
             {
                 dt.parentRef = parent;
                 parent.children.Add(dt);
             }
-            foreach (Component c in src.components)
+            foreach (Component c in src.components.Where(c => !(c is Transform) && !c.destroyed))
             {
-                if (c is Transform || c.destroyed)
-                {
-                    continue;
-                }
                 var nc = (Component)SerializedFields.Create(c.GetType());
                 Engine.Attach(go, nc);
                 if (c is Behaviour b)
@@ -169,7 +134,7 @@ namespace UnityEngine
             }
             foreach (Transform child in st.children)
             {
-                CloneTree(child.gameObject, map, dt);
+                CloneTree(child.owner, map, dt);
             }
             return go;
         }
@@ -182,34 +147,22 @@ namespace UnityEngine
             }
         }
 
+        // References into the cloned hierarchy point at the clones; lists, arrays and plain [Serializable] values are copied.
         static object CopyValue(object v, Dictionary<object, object> map, int depth)
         {
-            if (v == null)
+            Type t = v?.GetType();
+            if (v == null || t.IsPrimitive || t.IsEnum || v is string || (t.IsValueType && t.Namespace == "UnityEngine"))
             {
-                return null;
+                return v;
             }
             if (v is Object uo)
             {
                 return map.TryGetValue(uo, out object m) ? m : uo;
             }
-            Type t = v.GetType();
-            if (t.IsPrimitive || t.IsEnum || v is string)
-            {
-                return v;
-            }
             if (v is Delegate d)
             {
-                Delegate result = null;
-                foreach (Delegate part in d.GetInvocationList())
-                {
-                    Delegate p = part;
-                    if (part.Target != null && map.TryGetValue(part.Target, out object target))
-                    {
-                        p = Delegate.CreateDelegate(part.GetType(), target, part.Method, false) ?? part;
-                    }
-                    result = Delegate.Combine(result, p);
-                }
-                return result;
+                return Delegate.Combine(d.GetInvocationList().Select(p => p.Target != null && map.TryGetValue(p.Target, out object target)
+                    ? Delegate.CreateDelegate(p.GetType(), target, p.Method, false) ?? p : p).ToArray());
             }
             if (depth > 10)
             {
@@ -224,29 +177,25 @@ namespace UnityEngine
                 }
                 return copy;
             }
-            if (t.IsGenericType && t.GetGenericTypeDefinition() == typeof(List<>))
+            if (v is IList list && t.IsGenericType && t.GetGenericTypeDefinition() == typeof(List<>))
             {
                 var copy = (IList)Activator.CreateInstance(t);
-                foreach (object item in (IList)v)
+                foreach (object item in list)
                 {
                     copy.Add(CopyValue(item, map, depth + 1));
                 }
                 return copy;
             }
-            if (!SerializedFields.IsSerializable(t, 1))
+            if (!SerializedFields.IsSerializable(t, true))
             {
                 return v;
             }
             object n = t.IsValueType ? RuntimeHelpers.GetUninitializedObject(t) : SerializedFields.Create(t);
-            if (t.IsValueType)
+            var fields = t.IsValueType ? t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic) : SerializedFields.Of(t);
+            foreach (FieldInfo f in fields)
             {
-                foreach (FieldInfo f in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic))
-                {
-                    f.SetValue(n, CopyValue(f.GetValue(v), map, depth + 1));
-                }
-                return n;
+                f.SetValue(n, CopyValue(f.GetValue(v), map, depth + 1));
             }
-            CopyFields(v, n, map, depth + 1);
             return n;
         }
     }

@@ -14,7 +14,6 @@ namespace UnityEngine
     public interface ISerializationCallbackReceiver
     {
         void OnBeforeSerialize();
-
         void OnAfterDeserialize();
     }
 
@@ -24,25 +23,19 @@ namespace UnityEngine
         {
             ContractResolver = new UnityContractResolver(),
             ObjectCreationHandling = ObjectCreationHandling.Replace,
-            ConstructorHandling = ConstructorHandling.AllowNonPublicDefaultConstructor,
             ReferenceLoopHandling = ReferenceLoopHandling.Ignore,
-            TypeNameHandling = TypeNameHandling.None,
-            FloatParseHandling = FloatParseHandling.Double,
         });
 
-        public static string ToJson(object obj) => ToJson(obj, false);
-
-        public static string ToJson(object obj, bool prettyPrint)
+        public static string ToJson(object obj, bool prettyPrint = false)
         {
             if (obj == null)
             {
                 return "";
             }
             var sw = new StringWriter(System.Globalization.CultureInfo.InvariantCulture);
-            using (var writer = new JsonTextWriter(sw) { Formatting = prettyPrint ? Formatting.Indented : Formatting.None, Indentation = 4 })
-            {
-                serializer.Serialize(writer, obj);
-            }
+            var writer = new JsonTextWriter(sw) { Formatting = prettyPrint ? Formatting.Indented : Formatting.None, Indentation = 4 };
+            serializer.Serialize(writer, obj);
+            writer.Flush();
             return sw.ToString();
         }
 
@@ -50,41 +43,24 @@ namespace UnityEngine
 
         public static object FromJson(string json, Type type)
         {
-            if (string.IsNullOrWhiteSpace(json))
-            {
-                return null;
-            }
             if (typeof(Object).IsAssignableFrom(type))
             {
                 throw new ArgumentException("Cannot deserialize JSON to new instances of type '" + type.Name + ".'");
             }
-            using (var reader = new JsonTextReader(new StringReader(json)))
-            {
-                return serializer.Deserialize(reader, type);
-            }
+            return string.IsNullOrWhiteSpace(json) ? null : serializer.Deserialize(new JsonTextReader(new StringReader(json)), type);
         }
 
         public static void FromJsonOverwrite(string json, object objectToOverwrite)
         {
-            if (string.IsNullOrWhiteSpace(json) || objectToOverwrite == null)
+            if (!string.IsNullOrWhiteSpace(json))
             {
-                return;
-            }
-            using (var reader = new JsonTextReader(new StringReader(json)))
-            {
-                serializer.Populate(reader, objectToOverwrite);
+                serializer.Populate(new JsonTextReader(new StringReader(json)), objectToOverwrite);
             }
         }
 
-        internal static void Populate(JObject json, object target)
-        {
-            using (JsonReader reader = json.CreateReader())
-            {
-                serializer.Populate(reader, target);
-            }
-        }
+        internal static void Populate(JObject json, object target) => serializer.Populate(json.CreateReader(), target);
 
-        // Fields per Unity's rules, callbacks for ISerializationCallbackReceiver, UnityEngine.Object references by path or instance id.
+        // Serialized fields only (see SerializedFields), no [JsonConverter]s, callbacks of ISerializationCallbackReceiver at every level.
         sealed class UnityContractResolver : DefaultContractResolver
         {
             static readonly ObjectRefConverter objectRef = new ObjectRefConverter();
@@ -95,20 +71,16 @@ namespace UnityEngine
             protected override JsonProperty CreateProperty(MemberInfo member, MemberSerialization memberSerialization)
             {
                 JsonProperty p = base.CreateProperty(member, memberSerialization);
-                p.PropertyName = member.Name;
-                p.Readable = true;
-                p.Writable = true;
-                p.Ignored = false;
-                p.Converter = null;
                 Type t = ((FieldInfo)member).FieldType;
-                Type item = t.IsArray ? t.GetElementType() : t.IsGenericType && t.GetGenericTypeDefinition() == typeof(List<>) ? t.GetGenericArguments()[0] : null;
-                if (typeof(Object).IsAssignableFrom(t))
+                Type item = t.IsArray ? t.GetElementType() : t.IsGenericType ? t.GetGenericArguments()[0] : null;
+                p.PropertyName = member.Name;
+                p.Readable = p.Writable = true;
+                p.Ignored = false;
+                p.Converter = typeof(Object).IsAssignableFrom(t) ? objectRef : null;
+                p.ItemConverter = item != null && typeof(Object).IsAssignableFrom(item) ? objectRef : null;
+                if (t == typeof(string) || item != null)
                 {
-                    p.Converter = objectRef;
-                }
-                else if (item != null && typeof(Object).IsAssignableFrom(item))
-                {
-                    p.ItemConverter = objectRef;
+                    p.ValueProvider = new EmptyForNull(p.ValueProvider, t);
                 }
                 return p;
             }
@@ -116,20 +88,16 @@ namespace UnityEngine
             protected override JsonContract CreateContract(Type objectType)
             {
                 JsonContract c = base.CreateContract(objectType);
-                if (c.Converter != null && !(c.Converter is ObjectRefConverter))
-                {
-                    c.Converter = null;
-                }
+                c.Converter = null;
                 return c;
             }
 
             protected override JsonObjectContract CreateObjectContract(Type objectType)
             {
                 JsonObjectContract c = base.CreateObjectContract(objectType);
-                c.MemberSerialization = MemberSerialization.Fields;
-                if (!objectType.IsValueType && objectType.GetConstructor(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic, null, Type.EmptyTypes, null) == null)
+                if (!objectType.IsValueType)
                 {
-                    c.DefaultCreator = () => RuntimeHelpers.GetUninitializedObject(objectType);
+                    c.DefaultCreator = () => SerializedFields.Create(objectType);
                     c.DefaultCreatorNonPublic = false;
                 }
                 if (typeof(ISerializationCallbackReceiver).IsAssignableFrom(objectType))
@@ -141,32 +109,37 @@ namespace UnityEngine
             }
         }
 
-        // Writes a UnityEngine.Object reference as {"instanceID": n}; reads that, or a resource path string (data assets).
+        // Like the engine, writes a null string as "" and a null list or array as [].
+        sealed class EmptyForNull : IValueProvider
+        {
+            readonly IValueProvider inner;
+            readonly Type type;
+
+            internal EmptyForNull(IValueProvider inner, Type type)
+            {
+                this.inner = inner;
+                this.type = type;
+            }
+
+            public void SetValue(object target, object value) => inner.SetValue(target, value);
+
+            public object GetValue(object target) => inner.GetValue(target)
+                ?? (type == typeof(string) ? "" : type.IsArray ? Array.CreateInstance(type.GetElementType(), 0) : Activator.CreateInstance(type));
+        }
+
+        // A UnityEngine.Object reference is written as {"instanceID": n}; read back from that, or from a resource path string (data assets).
         sealed class ObjectRefConverter : JsonConverter
         {
             public override bool CanConvert(Type objectType) => typeof(Object).IsAssignableFrom(objectType);
 
-            public override void WriteJson(JsonWriter writer, object value, JsonSerializer s)
-            {
-                writer.WriteStartObject();
-                writer.WritePropertyName("instanceID");
-                writer.WriteValue(value is Object o && o ? o.GetInstanceID() : 0);
-                writer.WriteEndObject();
-            }
+            public override void WriteJson(JsonWriter writer, object value, JsonSerializer s) => new JObject { ["instanceID"] = value is Object o && o ? o.GetInstanceID() : 0 }.WriteTo(writer);
 
             public override object ReadJson(JsonReader reader, Type objectType, object existingValue, JsonSerializer s)
             {
                 JToken token = JToken.Load(reader);
-                if (token.Type == JTokenType.String)
-                {
-                    return Resources.Load((string)token, objectType);
-                }
-                if (token is JObject jo && jo["instanceID"] != null)
-                {
-                    int id = (int)jo["instanceID"];
-                    return id == 0 ? null : Object.FindAll(objectType, true).FirstOrDefault(x => x.GetInstanceID() == id);
-                }
-                return null;
+                int id = token is JObject jo ? (int?)jo["instanceID"] ?? 0 : 0;
+                return token.Type == JTokenType.String ? Resources.Load((string)token, objectType)
+                    : id == 0 ? null : Object.FindAll(objectType, true).FirstOrDefault(x => x.GetInstanceID() == id);
             }
         }
     }

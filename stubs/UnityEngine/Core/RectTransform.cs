@@ -3,70 +3,41 @@ namespace UnityEngine
 {
     public sealed class RectTransform : Transform
     {
-        [SerializeField] Vector2 m_AnchorMin = new Vector2(0.5f, 0.5f);
-        [SerializeField] Vector2 m_AnchorMax = new Vector2(0.5f, 0.5f);
-        [SerializeField] Vector2 m_Pivot = new Vector2(0.5f, 0.5f);
-        [SerializeField] Vector2 m_SizeDelta = new Vector2(100f, 100f);
-
         internal RectTransform()
         {
         }
 
-        public Vector2 anchorMin
-        {
-            get => m_AnchorMin;
-            set => m_AnchorMin = value;
-        }
+        public Vector2 anchorMin { get; set; } = new Vector2(0.5f, 0.5f);
+        public Vector2 anchorMax { get; set; } = new Vector2(0.5f, 0.5f);
+        public Vector2 pivot { get; set; } = new Vector2(0.5f, 0.5f);
+        public Vector2 sizeDelta { get; set; } = new Vector2(100f, 100f);
 
-        public Vector2 anchorMax
-        {
-            get => m_AnchorMax;
-            set => m_AnchorMax = value;
-        }
-
-        public Vector2 pivot
-        {
-            get => m_Pivot;
-            set => m_Pivot = value;
-        }
-
-        public Vector2 sizeDelta
-        {
-            get => m_SizeDelta;
-            set => m_SizeDelta = value;
-        }
-
+        // The anchored position is kept as the local position's x and y.
         public Vector2 anchoredPosition
         {
             get => new Vector2(localPos.x, localPos.y);
             set => localPosition = new Vector3(value.x, value.y, localPos.z);
         }
 
-        public Vector3 anchoredPosition3D
-        {
-            get => localPos;
-            set => localPosition = value;
-        }
-
         public Vector2 offsetMin
         {
-            get => anchoredPosition - new Vector2(m_SizeDelta.x * m_Pivot.x, m_SizeDelta.y * m_Pivot.y);
+            get => anchoredPosition - Mul(sizeDelta, pivot);
             set
             {
                 Vector2 d = value - offsetMin;
-                m_SizeDelta -= d;
-                anchoredPosition += new Vector2(d.x * (1f - m_Pivot.x), d.y * (1f - m_Pivot.y));
+                sizeDelta -= d;
+                anchoredPosition += Mul(d, Vector2.one - pivot);
             }
         }
 
         public Vector2 offsetMax
         {
-            get => anchoredPosition + new Vector2(m_SizeDelta.x * (1f - m_Pivot.x), m_SizeDelta.y * (1f - m_Pivot.y));
+            get => anchoredPosition + Mul(sizeDelta, Vector2.one - pivot);
             set
             {
                 Vector2 d = value - offsetMax;
-                m_SizeDelta += d;
-                anchoredPosition += new Vector2(d.x * m_Pivot.x, d.y * m_Pivot.y);
+                sizeDelta += d;
+                anchoredPosition += Mul(d, pivot);
             }
         }
 
@@ -74,37 +45,19 @@ namespace UnityEngine
         {
             get
             {
-                Vector2 size = m_SizeDelta;
-                if (parentRef is RectTransform p)
-                {
-                    Vector2 ps = p.rect.size;
-                    size += new Vector2((m_AnchorMax.x - m_AnchorMin.x) * ps.x, (m_AnchorMax.y - m_AnchorMin.y) * ps.y);
-                }
-                return new Rect(-m_Pivot.x * size.x, -m_Pivot.y * size.y, size.x, size.y);
+                Vector2 size = sizeDelta + (parentRef is RectTransform p ? Mul(anchorMax - anchorMin, p.rect.size) : Vector2.zero);
+                return new Rect(-pivot.x * size.x, -pivot.y * size.y, size.x, size.y);
             }
         }
 
-        public void SetSizeWithCurrentAnchors(RectTransform.Axis axis, float size)
-        {
-            Vector2 parentSize = parentRef is RectTransform p ? p.rect.size : Vector2.zero;
-            if (axis == Axis.Horizontal)
-            {
-                m_SizeDelta = new Vector2(size - parentSize.x * (m_AnchorMax.x - m_AnchorMin.x), m_SizeDelta.y);
-            }
-            else
-            {
-                m_SizeDelta = new Vector2(m_SizeDelta.x, size - parentSize.y * (m_AnchorMax.y - m_AnchorMin.y));
-            }
-        }
-
-        public enum Axis { Horizontal = 0, Vertical = 1 }
+        static Vector2 Mul(Vector2 a, Vector2 b) => new Vector2(a.x * b.x, a.y * b.y);
 
         internal void CopyRectFrom(RectTransform o)
         {
-            m_AnchorMin = o.m_AnchorMin;
-            m_AnchorMax = o.m_AnchorMax;
-            m_Pivot = o.m_Pivot;
-            m_SizeDelta = o.m_SizeDelta;
+            anchorMin = o.anchorMin;
+            anchorMax = o.anchorMax;
+            pivot = o.pivot;
+            sizeDelta = o.sizeDelta;
         }
     }
 }

@@ -11,8 +11,6 @@ namespace UnityEngine
     {
         public static T CreateInstance<T>() where T : ScriptableObject => (T)CreateInstance(typeof(T));
 
-        public static ScriptableObject CreateInstance(string className) => CreateInstance(Resources.FindType(className));
-
         public static ScriptableObject CreateInstance(Type type)
         {
             var so = (ScriptableObject)Activator.CreateInstance(type, true);
@@ -30,8 +28,7 @@ namespace UnityEngine
     public static class Resources
     {
         static readonly Dictionary<string, Object> registered = new Dictionary<string, Object>(StringComparer.OrdinalIgnoreCase);
-        static readonly Dictionary<string, Object> loadedAssets = new Dictionary<string, Object>(StringComparer.OrdinalIgnoreCase);
-        static readonly Dictionary<string, Type> types = new Dictionary<string, Type>();
+        static readonly Dictionary<string, Object> assets = new Dictionary<string, Object>(StringComparer.OrdinalIgnoreCase);
         static string root;
 
         public static string Root
@@ -40,82 +37,48 @@ namespace UnityEngine
             set
             {
                 root = value;
-                loadedAssets.Clear();
+                assets.Clear();
             }
         }
 
-        // Host-facing
-
+        // Host-facing: a registered GameObject becomes an asset (a prefab): no messages, in no scene, kept by Engine.Reset.
         public static void Register(string path, Object obj)
         {
             registered[Normalize(path)] = obj;
             if (obj is GameObject go)
             {
-                foreach (GameObject d in GameObject.Descendants(go))
-                {
-                    d.isAsset = true;
-                }
+                GameObject.Descendants(go).ForEach(d => d.isAsset = true);
                 go.sceneData = null;
             }
         }
 
         public static void ClearRegistered() => registered.Clear();
 
-        // Script API
-
-        public static Object Load(string path) => Load(path, typeof(Object));
-
         public static T Load<T>(string path) where T : Object => Load(path, typeof(T)) as T;
+        public static Object Load(string path) => Load(path, typeof(Object));
 
         public static Object Load(string path, Type systemTypeInstance)
         {
             path = Normalize(path);
-            if (registered.TryGetValue(path, out Object obj) && obj && systemTypeInstance.IsInstanceOfType(obj))
-            {
-                return obj;
-            }
-            obj = LoadFile(path);
+            Object obj = registered.TryGetValue(path, out Object r) && r ? r : LoadFile(path);
             return obj && systemTypeInstance.IsInstanceOfType(obj) ? obj : null;
         }
 
         public static T[] LoadAll<T>(string path) where T : Object => LoadAll(path, typeof(T)).Cast<T>().ToArray();
-
         public static Object[] LoadAll(string path) => LoadAll(path, typeof(Object));
 
+        // Everything registered or stored as a JSON file at or under the folder, by path order.
         public static Object[] LoadAll(string path, Type systemTypeInstance)
         {
             path = Normalize(path);
-            string prefix = path.Length == 0 ? "" : path + "/";
-            var found = new SortedDictionary<string, Object>(StringComparer.Ordinal);
-            foreach (var pair in registered)
-            {
-                if ((pair.Key.Equals(path, StringComparison.OrdinalIgnoreCase) || pair.Key.StartsWith(prefix, StringComparison.OrdinalIgnoreCase)) && pair.Value)
-                {
-                    found[pair.Key] = pair.Value;
-                }
-            }
             string dir = Path.Combine(Root, path);
-            if (Directory.Exists(dir))
-            {
-                foreach (string file in Directory.GetFiles(dir, "*.json", SearchOption.AllDirectories))
-                {
-                    string rel = Normalize(Path.GetRelativePath(Root, file));
-                    if (!found.ContainsKey(rel))
-                    {
-                        found[rel] = LoadFile(rel);
-                    }
-                }
-            }
-            return found.Values.Where(o => o && systemTypeInstance.IsInstanceOfType(o)).ToArray();
+            var files = Directory.Exists(dir) ? Directory.GetFiles(dir, "*.json", SearchOption.AllDirectories).Select(f => Normalize(Path.GetRelativePath(Root, f))) : new string[0];
+            var inFolder = registered.Keys.Where(k => path == "" || k.Equals(path, StringComparison.OrdinalIgnoreCase) || k.StartsWith(path + "/", StringComparison.OrdinalIgnoreCase));
+            return inFolder.Union(files, StringComparer.OrdinalIgnoreCase).OrderBy(k => k, StringComparer.Ordinal)
+                .Select(k => Load(k, systemTypeInstance)).Where(o => o).ToArray();
         }
 
-        public static AsyncOperation UnloadUnusedAssets() => AsyncOperation.Done();
-
-        public static void UnloadAsset(Object assetToUnload)
-        {
-        }
-
-        // Data assets
+        public static AsyncOperation UnloadUnusedAssets() => new AsyncOperation().Complete();
 
         static string Normalize(string path)
         {
@@ -123,24 +86,25 @@ namespace UnityEngine
             return path.EndsWith(".json", StringComparison.OrdinalIgnoreCase) ? path.Substring(0, path.Length - 5) : path;
         }
 
+        // <Root>/<path>.json: {"$class": "ScriptableObjectClass", field: value...}; loaded once.
         static Object LoadFile(string path)
         {
-            if (loadedAssets.TryGetValue(path, out Object cached))
+            if (assets.TryGetValue(path, out Object cached))
             {
                 return cached;
             }
-            string file = FindFile(path);
-            if (file == null)
+            string file = Path.Combine(Root, path + ".json");
+            if (!File.Exists(file))
             {
                 return null;
             }
-            loadedAssets[path] = null;
+            assets[path] = null;
             try
             {
                 JObject json = JObject.Parse(File.ReadAllText(file));
                 string className = (string)json["$class"];
                 Type type = FindType(className);
-                if (type == null || !typeof(ScriptableObject).IsAssignableFrom(type))
+                if (type == null)
                 {
                     Debug.LogError("Resources: unknown ScriptableObject class '" + className + "' in " + file);
                     return null;
@@ -148,7 +112,7 @@ namespace UnityEngine
                 json.Remove("$class");
                 var asset = (ScriptableObject)Activator.CreateInstance(type, true);
                 asset.name = Path.GetFileNameWithoutExtension(file);
-                loadedAssets[path] = asset;
+                assets[path] = asset;
                 JsonUtility.Populate(json, asset);
                 asset.Wake();
                 return asset;
@@ -160,60 +124,7 @@ namespace UnityEngine
             }
         }
 
-        static string FindFile(string path)
-        {
-            string file = Path.Combine(Root, path + ".json");
-            if (File.Exists(file))
-            {
-                return file;
-            }
-            string dir = Path.GetDirectoryName(file);
-            if (!Directory.Exists(dir))
-            {
-                return null;
-            }
-            return Directory.GetFiles(dir, "*.json").FirstOrDefault(f => string.Equals(Path.GetFileName(f), Path.GetFileName(file), StringComparison.OrdinalIgnoreCase));
-        }
-
-        internal static Type FindType(string name)
-        {
-            if (name == null)
-            {
-                return null;
-            }
-            lock (types)
-            {
-                if (!types.TryGetValue(name, out Type t))
-                {
-                    try
-                    {
-                        System.Reflection.Assembly.Load("Assembly-CSharp");
-                    }
-                    catch (Exception)
-                    {
-                    }
-                    t = AppDomain.CurrentDomain.GetAssemblies()
-                        .SelectMany(a =>
-                        {
-                            try
-                            {
-                                return a.GetTypes();
-                            }
-                            catch (System.Reflection.ReflectionTypeLoadException e)
-                            {
-                                return e.Types.Where(x => x != null).ToArray();
-                            }
-                        })
-                        .Where(x => x.Name == name || x.FullName == name)
-                        .OrderBy(x => typeof(ScriptableObject).IsAssignableFrom(x) ? 0 : 1)
-                        .FirstOrDefault();
-                    if (t != null)
-                    {
-                        types[name] = t;
-                    }
-                }
-                return t;
-            }
-        }
+        static Type FindType(string name) => AppDomain.CurrentDomain.GetAssemblies().Where(a => !a.IsDynamic)
+            .SelectMany(a => a.GetExportedTypes()).FirstOrDefault(t => t.Name == name && typeof(ScriptableObject).IsAssignableFrom(t));
     }
 }

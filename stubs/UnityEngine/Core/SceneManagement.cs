@@ -2,7 +2,6 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using UnityEngine;
 
 namespace UnityEngine.SceneManagement
 {
@@ -10,11 +9,9 @@ namespace UnityEngine.SceneManagement
 
     internal sealed class SceneData
     {
-        static int nextHandle;
-        internal readonly int handle = ++nextHandle;
-        internal string name;
+        internal string name = "";
         internal int buildIndex = -1;
-        internal bool loaded;
+        internal bool loaded = true;
     }
 
     public struct Scene : IEquatable<Scene>
@@ -24,168 +21,87 @@ namespace UnityEngine.SceneManagement
         internal Scene(SceneData data) => this.data = data;
 
         public string name => data?.name;
-
         public bool isLoaded => data != null && data.loaded;
-
         public int buildIndex => data?.buildIndex ?? -1;
-
-        public int handle => data?.handle ?? 0;
-
-        public string path => data == null ? "" : "Assets/Scenes/" + data.name + ".unity";
-
         public bool IsValid() => data != null;
-
-        public int rootCount => GetRootGameObjects().Length;
+        public static bool operator ==(Scene a, Scene b) => a.data == b.data;
+        public static bool operator !=(Scene a, Scene b) => a.data != b.data;
+        public bool Equals(Scene other) => data == other.data;
+        public override bool Equals(object obj) => obj is Scene s && s.data == data;
+        public override int GetHashCode() => data?.GetHashCode() ?? 0;
 
         public GameObject[] GetRootGameObjects()
         {
             SceneData d = data;
-            return d == null ? new GameObject[0] : Engine.LiveObjects(true).Where(g => g.transform.parent == null && g.sceneData == d).ToArray();
+            return Engine.LiveObjects(true).Where(g => (object)g.transform.parent == null && g.sceneData == d).ToArray();
         }
-
-        public static bool operator ==(Scene a, Scene b) => a.data == b.data;
-
-        public static bool operator !=(Scene a, Scene b) => a.data != b.data;
-
-        public bool Equals(Scene other) => data == other.data;
-
-        public override bool Equals(object obj) => obj is Scene s && s.data == data;
-
-        public override int GetHashCode() => handle;
-
-        public override string ToString() => name ?? "";
     }
 
     public static class SceneManager
     {
-        sealed class Pending
-        {
-            internal string name;
-            internal LoadSceneMode mode;
-            internal bool unload;
-            internal AsyncOperation op;
-        }
-
         static readonly Dictionary<string, (Action build, int index)> builders = new Dictionary<string, (Action, int)>();
         static readonly List<SceneData> loaded = new List<SceneData>();
-        static readonly List<Pending> queue = new List<Pending>();
-        static SceneData active;
-        static SceneData building;
-        internal static readonly SceneData DontDestroyScene = new SceneData { name = "DontDestroyOnLoad", loaded = true };
-
-        public static event Action<Scene, LoadSceneMode> sceneLoaded;
-        public static event Action<Scene> sceneUnloaded;
-        public static event Action<Scene, Scene> activeSceneChanged;
+        static readonly List<(string name, LoadSceneMode mode, bool unload, AsyncOperation op)> queue = new List<(string, LoadSceneMode, bool, AsyncOperation)>();
+        static SceneData active, building;
+        internal static readonly SceneData DontDestroyScene = new SceneData { name = "DontDestroyOnLoad" };
 
         static SceneManager() => ResetState();
 
-        // Host-facing
-
-        public static void RegisterScene(string name, Action build)
-        {
-            int index = builders.TryGetValue(name, out var old) ? old.index : builders.Count;
-            builders[name] = (build, index);
-        }
+        // Host-facing: the builder creates the scene's objects when it loads.
+        public static void RegisterScene(string name, Action build) => builders[name] = (build, builders.TryGetValue(name, out var old) ? old.index : builders.Count);
 
         internal static void ResetState()
         {
             loaded.Clear();
             queue.Clear();
             building = null;
-            active = new SceneData { name = "", loaded = true };
-            loaded.Add(active);
+            loaded.Add(active = new SceneData());
         }
 
         internal static SceneData SceneForNewObject() => building ?? active;
 
-        // Script API
-
         public static int sceneCount => loaded.Count;
-
-        public static int sceneCountInBuildSettings => builders.Count;
-
         public static Scene GetActiveScene() => new Scene(active);
-
-        public static bool SetActiveScene(Scene scene)
-        {
-            if (scene.data == null || !loaded.Contains(scene.data))
-            {
-                return false;
-            }
-            var old = active;
-            active = scene.data;
-            activeSceneChanged?.Invoke(new Scene(old), scene);
-            return true;
-        }
-
         public static Scene GetSceneAt(int index) => new Scene(loaded[index]);
-
         public static Scene GetSceneByName(string name) => new Scene(loaded.FirstOrDefault(s => s.name == name));
+        public static void LoadScene(string sceneName, LoadSceneMode mode = LoadSceneMode.Single) => LoadSceneAsync(sceneName, mode);
 
-        public static Scene GetSceneByBuildIndex(int buildIndex) => new Scene(loaded.FirstOrDefault(s => s.buildIndex == buildIndex));
-
-        public static void LoadScene(string sceneName) => LoadScene(sceneName, LoadSceneMode.Single);
-
-        public static void LoadScene(string sceneName, LoadSceneMode mode) => Queue(sceneName, mode);
-
-        public static void LoadScene(int sceneBuildIndex, LoadSceneMode mode = LoadSceneMode.Single) => Queue(NameOf(sceneBuildIndex), mode);
-
-        public static AsyncOperation LoadSceneAsync(string sceneName) => Queue(sceneName, LoadSceneMode.Single);
-
-        public static AsyncOperation LoadSceneAsync(string sceneName, LoadSceneMode mode) => Queue(sceneName, mode);
-
-        public static AsyncOperation LoadSceneAsync(int sceneBuildIndex, LoadSceneMode mode = LoadSceneMode.Single) => Queue(NameOf(sceneBuildIndex), mode);
+        // Queued; done at the end of the current frame (or of the next one when called between frames).
+        public static AsyncOperation LoadSceneAsync(string sceneName, LoadSceneMode mode = LoadSceneMode.Single)
+        {
+            if (!builders.ContainsKey(sceneName))
+            {
+                Debug.LogError("Scene '" + sceneName + "' couldn't be loaded because it has not been added to the build settings or the AssetBundle has not been loaded.");
+                return null;
+            }
+            var op = new AsyncOperation { progress = 0.9f };
+            queue.Add((sceneName, mode, false, op));
+            return op;
+        }
 
         public static AsyncOperation UnloadSceneAsync(string sceneName)
         {
-            bool known = loaded.Any(s => s.name == sceneName) || queue.Any(p => !p.unload && p.name == sceneName);
-            if (!known)
+            if (!loaded.Exists(s => s.name == sceneName) && !queue.Exists(p => !p.unload && p.name == sceneName))
             {
                 Debug.LogError("Scene to unload is invalid: " + sceneName);
                 return null;
             }
-            var p = new Pending { name = sceneName, unload = true, op = new AsyncOperation() };
-            queue.Add(p);
-            return p.op;
+            var op = new AsyncOperation();
+            queue.Add((sceneName, LoadSceneMode.Single, true, op));
+            return op;
         }
 
-        public static AsyncOperation UnloadSceneAsync(Scene scene) => UnloadSceneAsync(scene.name);
-
-        public static AsyncOperation UnloadSceneAsync(int sceneBuildIndex) => UnloadSceneAsync(NameOf(sceneBuildIndex));
-
-        static string NameOf(int index) => builders.FirstOrDefault(b => b.Value.index == index).Key ?? "#" + index;
-
-        static AsyncOperation Queue(string name, LoadSceneMode mode)
-        {
-            if (!builders.ContainsKey(name))
-            {
-                Debug.LogError("Scene '" + name + "' couldn't be loaded because it has not been added to the build settings or the AssetBundle has not been loaded.");
-                return null;
-            }
-            var p = new Pending { name = name, mode = mode, op = new AsyncOperation { progress = 0.9f } };
-            queue.Add(p);
-            return p.op;
-        }
-
-        // Runs at the end of a frame: the loads and unloads queued before it, in order.
         internal static void ProcessQueue()
         {
-            foreach (Pending p in queue.ToArray())
+            foreach (var p in queue.ToList().Where(p => p.unload || p.op.allowSceneActivation))
             {
-                if (!p.unload && !p.op.allowSceneActivation)
-                {
-                    continue;
-                }
                 queue.Remove(p);
                 if (p.unload)
                 {
-                    foreach (SceneData s in loaded.Where(s => s.name == p.name).ToList())
-                    {
-                        Unload(s);
-                    }
+                    loaded.Where(s => s.name == p.name).ToList().ForEach(Unload);
                     if (!loaded.Contains(active))
                     {
-                        active = loaded.FirstOrDefault() ?? new SceneData { name = "", loaded = true };
+                        active = loaded.FirstOrDefault() ?? new SceneData();
                         if (loaded.Count == 0)
                         {
                             loaded.Add(active);
@@ -202,47 +118,26 @@ namespace UnityEngine.SceneManagement
 
         static void Unload(SceneData s)
         {
-            foreach (GameObject go in Engine.LiveObjects(true).Where(g => g.transform.parent == null && g.sceneData == s).ToList())
-            {
-                Engine.DestroyNow(go);
-            }
+            Engine.LiveObjects(true).Where(g => (object)g.transform.parent == null && g.sceneData == s).ToList().ForEach(Engine.DestroyNow);
             s.loaded = false;
             loaded.Remove(s);
-            var h = sceneUnloaded;
-            if (h != null)
-            {
-                Engine.Guard(() => h(new Scene(s)));
-            }
         }
 
+        // Single mode first destroys the loaded scenes (not DontDestroyOnLoad objects); Awake/OnEnable run after the builder.
         static void Load(string name, LoadSceneMode mode)
         {
-            var (build, index) = builders[name];
-            var scene = new SceneData { name = name, buildIndex = index, loaded = true };
+            var scene = new SceneData { name = name, buildIndex = builders[name].index };
             if (mode == LoadSceneMode.Single)
             {
-                foreach (SceneData s in loaded.ToList())
-                {
-                    Unload(s);
-                }
-                var old = active;
+                loaded.ToList().ForEach(Unload);
                 active = scene;
-                loaded.Add(scene);
-                var h = activeSceneChanged;
-                if (h != null)
-                {
-                    Engine.Guard(() => h(new Scene(old), new Scene(scene)));
-                }
             }
-            else
-            {
-                loaded.Add(scene);
-            }
+            loaded.Add(scene);
             building = scene;
             Engine.BeginDefer();
             try
             {
-                build();
+                builders[name].build();
             }
             catch (Exception e)
             {
@@ -258,11 +153,6 @@ namespace UnityEngine.SceneManagement
                 {
                     building = null;
                 }
-            }
-            var loadedHandler = sceneLoaded;
-            if (loadedHandler != null)
-            {
-                Engine.Guard(() => loadedHandler(new Scene(scene), mode));
             }
         }
     }
