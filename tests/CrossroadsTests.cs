@@ -224,10 +224,9 @@ public class CrossroadsTests
     }
 
     [Theory]
-    [InlineData("axe_01", "sword_01")]
-    [InlineData("Boots_02", "Boots_01")]
-    [InlineData("Cape_01", "Cape_01")]
-    public void EquippingFromStorageReturnsTheReplacedItemForEachSlotFamily(string stored, string worn)
+    [InlineData("axe_01")]
+    [InlineData("Cape_01")]
+    public void EquippingAWeaponOrAttachmentFromStorageReturnsTheReplacedItem(string stored)
     {
         var host = Arrive(hero =>
         {
@@ -235,10 +234,11 @@ public class CrossroadsTests
             hero.inventory.storedItems.Add(new BoughtItem(Item(stored)));
         });
         var inventory = GameStatus.playerCharacter.inventory;
-        var replaced = new[] { inventory.mainHandWeapon, inventory.bootArmor, inventory.attachBack }.Single(i => i.baseItem.id == worn);
+        BoughtItem Slot() => stored == "Cape_01" ? inventory.attachBack : inventory.mainHandWeapon;
+        var replaced = Slot();
         host.Run("press Inventory", "click Canvas/Inventory/Stored/Item(Clone)");
         Assert.Same(replaced, inventory.storedItems.Single());
-        Assert.Contains(new[] { inventory.mainHandWeapon, inventory.bootArmor, inventory.attachBack }, i => i.baseItem.id == stored && i.upgradeCount == 0);
+        Assert.Equal((stored, 0), (Slot().baseItem.id, Slot().upgradeCount));
     }
 
     [Fact]

@@ -16,7 +16,7 @@ public static class CrossroadsScene
     /// <summary>The layer the trader, blacksmith and chest sit on, the one PlayerCrossroadsAgent's ray looks for.</summary>
     public const int InteractLayer = 6;
 
-    /// <summary>Melee weapons get a placeholder prefab holding an MMelee, as AutoApplySkinFromCharacter reads it.</summary>
+    /// <summary>Each weapon item gets a placeholder prefab (melee ones holding the MMelee that AutoApplySkinFromCharacter reads).</summary>
     public static void RegisterPrefabs()
     {
         foreach (var weapon in Resources.LoadAll<ItemWeaponSO>("ItemSO"))

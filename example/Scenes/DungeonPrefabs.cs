@@ -2,7 +2,6 @@
 // small host parts that stand for the prefabs' Inspector wiring (interaction zones, deaths, gold pickup, lock success).
 using System.Collections.Generic;
 using System.Reflection;
-using ElriTro.Utils;
 using MalbersAnimations;
 using MalbersAnimations.Scriptables;
 using UnityEngine;

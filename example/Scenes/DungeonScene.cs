@@ -1,11 +1,9 @@
 // Host example: the Dungeon scene (Map generating from DungeonPrefabs, GameAgent and its screens, the player, cameras, HUD).
 using ElriTro.Utils;
 using MalbersAnimations.Controller;
-using TMPro;
 using Unity.AI.Navigation;
 using Unity.Cinemachine;
 using UnityEngine;
-using UnityEngine.UI;
 
 public static class DungeonScene
 {
