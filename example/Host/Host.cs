@@ -159,6 +159,8 @@ public class Host
             default:
                 return false;
         }
+        // Two frames: what the command showed gets its Start before the next command, as a person is never that quick.
+        Engine.Frame();
         Engine.Frame();
         return true;
     }
@@ -205,7 +207,7 @@ public class Host
 
     void Key(List<string> args)
     {
-        Need(args, 1, "key KEY [SECONDS]");
+        Need(args, 1, "key KEY [SECONDS|hold]");
         var name = Enum.GetNames(typeof(KeyCode)).FirstOrDefault(n => string.Equals(n, args[0], StringComparison.OrdinalIgnoreCase));
         if (name == null)
         {
@@ -213,6 +215,12 @@ public class Host
         }
         var key = (KeyCode)Enum.Parse(typeof(KeyCode), name);
         Input.Press(key);
+        if (args.Count > 1 && args[1] == "hold")
+        {
+            // Held until the next `key` of the same key, so mouse moves can be typed meanwhile.
+            Engine.Frame();
+            return;
+        }
         if (args.Count > 1)
         {
             Frames(float.Parse(args[1], Inv));
