@@ -304,6 +304,9 @@ public class Host
             {
                 throw new HostError("no object at " + path);
             }
+            // Where it stands, for what only moves (the camera's orbit, the compass strip, the player).
+            var rect = go.transform as RectTransform;
+            output.WriteLine("(position " + go.transform.position + ", rotation " + go.transform.eulerAngles + (rect != null ? ", anchored " + rect.anchoredPosition : "") + ")");
             Print(go, 0, true);
             return;
         }
@@ -409,6 +412,12 @@ public class Host
             if (image.fillAmount < 1f)
             {
                 parts.Add("fill " + Num(image.fillAmount));
+            }
+            var texture = image.sprite != null ? image.sprite.texture : null;
+            if (texture != null)
+            {
+                // The fog of war's overlay: how many of its pixels are revealed.
+                parts.Add("[texture " + texture.width + "x" + texture.height + ", " + texture.GetPixels().Count(p => p.a == 0) + " clear]");
             }
         }
         var skin = go.GetComponent<PlayerSkin>();

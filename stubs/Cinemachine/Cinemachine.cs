@@ -9,7 +9,6 @@ namespace Unity.Cinemachine
     {
         [SerializeField] private int m_Priority;
         [SerializeField] private Transform m_Follow;
-        [SerializeField] private Transform m_LookAt;
 
         public int Priority
         {
@@ -21,12 +20,6 @@ namespace Unity.Cinemachine
         {
             get => m_Follow;
             set => m_Follow = value;
-        }
-
-        public virtual Transform LookAt
-        {
-            get => m_LookAt;
-            set => m_LookAt = value;
         }
 
         // Snaps the camera to the given pose at once.
@@ -81,8 +74,6 @@ namespace Unity.Cinemachine
             active.RemoveAll(c => c == null);
             return Enumerable.Reverse(active).OrderByDescending(c => c.Priority).ToList();
         }
-
-        public static int VirtualCameraCount => Sorted().Count;
 
         public static CinemachineVirtualCameraBase GetVirtualCamera(int index)
         {

@@ -141,12 +141,6 @@ namespace ElriTro.CloudSave
             return Task.FromResult(answer);
         }
 
-        public void SignOut()
-        {
-            isSignedIn = false;
-            connectedUsername = null;
-        }
-
         private void SignedIn(string username)
         {
             isSignedIn = true;

@@ -56,18 +56,9 @@ namespace TMPro
                 color = c;
             }
         }
-
-        public void SetText(string sourceText)
-        {
-            text = sourceText;
-        }
     }
 
     public class TextMeshProUGUI : TMP_Text
-    {
-    }
-
-    public class TextMeshPro : TMP_Text
     {
     }
 
@@ -96,29 +87,11 @@ namespace TMPro
         [SerializeField] private SelectionEvent m_OnSelect = new SelectionEvent();
         private bool focused;
 
-        public OnChangeEvent onValueChanged { get => m_OnValueChanged; set => m_OnValueChanged = value; }
-        public SubmitEvent onEndEdit { get => m_OnEndEdit; set => m_OnEndEdit = value; }
-        public SubmitEvent onSubmit { get => m_OnSubmit; set => m_OnSubmit = value; }
-        public SelectionEvent onSelect { get => m_OnSelect; set => m_OnSelect = value; }
-
-        public TMP_Text textComponent
-        {
-            get => m_TextComponent;
-            set => m_TextComponent = value;
-        }
-
         // Setting it (the host "types" this way) fires onValueChanged when it changes.
         public string text
         {
             get => m_Text;
             set => SetText(value, true);
-        }
-
-        public bool isFocused => focused;
-
-        public void SetTextWithoutNotify(string input)
-        {
-            SetText(input, false);
         }
 
         private void SetText(string value, bool sendCallback)
@@ -214,17 +187,6 @@ namespace TMPro
                 m_Text = text;
             }
 
-            public OptionData(Sprite image)
-            {
-                m_Image = image;
-            }
-
-            public OptionData(string text, Sprite image)
-            {
-                m_Text = text;
-                m_Image = image;
-            }
-
             public OptionData(string text, Sprite image, Color color)
             {
                 m_Text = text;
@@ -248,8 +210,6 @@ namespace TMPro
         [SerializeField] private int m_Value;
         [SerializeField] private DropdownEvent m_OnValueChanged = new DropdownEvent();
 
-        public TMP_Text captionText { get => m_CaptionText; set { m_CaptionText = value; RefreshShownValue(); } }
-        public Image captionImage { get => m_CaptionImage; set { m_CaptionImage = value; RefreshShownValue(); } }
         public DropdownEvent onValueChanged { get => m_OnValueChanged; set => m_OnValueChanged = value; }
 
         public List<OptionData> options
@@ -267,11 +227,6 @@ namespace TMPro
         {
             get => m_Value;
             set => Set(value, true);
-        }
-
-        public void SetValueWithoutNotify(int input)
-        {
-            Set(input, false);
         }
 
         private void Set(int input, bool sendCallback)
@@ -303,26 +258,11 @@ namespace TMPro
             }
         }
 
-        public void AddOptions(List<OptionData> options)
-        {
-            m_Options.AddRange(options);
-            RefreshShownValue();
-        }
-
         public void AddOptions(List<string> options)
         {
             foreach (var text in options)
             {
                 m_Options.Add(new OptionData(text));
-            }
-            RefreshShownValue();
-        }
-
-        public void AddOptions(List<Sprite> options)
-        {
-            foreach (var image in options)
-            {
-                m_Options.Add(new OptionData(image));
             }
             RefreshShownValue();
         }

@@ -49,8 +49,6 @@ namespace UnityEngine.EventSystems
 
         public GameObject currentSelectedGameObject => selected != null ? selected : null;
 
-        public bool alreadySelecting => selecting;
-
         protected override void OnEnable()
         {
             base.OnEnable();
@@ -97,14 +95,6 @@ namespace UnityEngine.EventSystems
 
     public abstract class AbstractEventData
     {
-        protected bool m_Used;
-
-        public virtual bool used => m_Used;
-
-        public virtual void Use()
-        {
-            m_Used = true;
-        }
     }
 
     public class BaseEventData : AbstractEventData
@@ -114,12 +104,6 @@ namespace UnityEngine.EventSystems
         public BaseEventData(EventSystem eventSystem)
         {
             this.eventSystem = eventSystem;
-        }
-
-        public GameObject selectedObject
-        {
-            get => eventSystem != null ? eventSystem.currentSelectedGameObject : null;
-            set => eventSystem?.SetSelectedGameObject(value, this);
         }
     }
 
@@ -137,8 +121,6 @@ namespace UnityEngine.EventSystems
         }
 
         public InputButton button { get; set; } = InputButton.Left;
-        public Vector2 position { get; set; }
-        public GameObject pointerEnter { get; set; }
     }
 
     public interface IEventSystemHandler
@@ -180,12 +162,8 @@ namespace UnityEngine.EventSystems
     {
         public delegate void EventFunction<T1>(T1 handler, BaseEventData eventData);
 
-        public static EventFunction<IPointerEnterHandler> pointerEnterHandler { get; } = (h, e) => h.OnPointerEnter((PointerEventData)e);
-        public static EventFunction<IPointerExitHandler> pointerExitHandler { get; } = (h, e) => h.OnPointerExit((PointerEventData)e);
-        public static EventFunction<IPointerClickHandler> pointerClickHandler { get; } = (h, e) => h.OnPointerClick((PointerEventData)e);
         public static EventFunction<ISelectHandler> selectHandler { get; } = (h, e) => h.OnSelect(e);
         public static EventFunction<IDeselectHandler> deselectHandler { get; } = (h, e) => h.OnDeselect(e);
-        public static EventFunction<ISubmitHandler> submitHandler { get; } = (h, e) => h.OnSubmit(e);
 
         public static bool Execute<T>(GameObject target, BaseEventData eventData, EventFunction<T> functor) where T : IEventSystemHandler
         {

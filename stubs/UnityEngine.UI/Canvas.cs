@@ -4,6 +4,5 @@ namespace UnityEngine
     [RequireComponent(typeof(RectTransform))]
     public sealed class Canvas : Behaviour
     {
-        public int sortingOrder { get; set; }
     }
 }

@@ -20,16 +20,10 @@ namespace UnityEngine.UI
         }
 
         [SerializeField] private Mode m_Mode;
-        [SerializeField] private Selectable m_SelectOnUp;
         [SerializeField] private Selectable m_SelectOnDown;
-        [SerializeField] private Selectable m_SelectOnLeft;
-        [SerializeField] private Selectable m_SelectOnRight;
 
         public Mode mode { get => m_Mode; set => m_Mode = value; }
-        public Selectable selectOnUp { get => m_SelectOnUp; set => m_SelectOnUp = value; }
         public Selectable selectOnDown { get => m_SelectOnDown; set => m_SelectOnDown = value; }
-        public Selectable selectOnLeft { get => m_SelectOnLeft; set => m_SelectOnLeft = value; }
-        public Selectable selectOnRight { get => m_SelectOnRight; set => m_SelectOnRight = value; }
 
         public static Navigation defaultNavigation => new Navigation { m_Mode = Mode.Automatic };
     }
@@ -40,7 +34,6 @@ namespace UnityEngine.UI
 
         [SerializeField] private Navigation m_Navigation = Navigation.defaultNavigation;
         [SerializeField] private bool m_Interactable = true;
-        [SerializeField] private Graphic m_TargetGraphic;
 
         // Every enabled Selectable, in the order they were enabled.
         public static Selectable[] allSelectablesArray
@@ -56,12 +49,6 @@ namespace UnityEngine.UI
         {
             get => m_Navigation;
             set => m_Navigation = value;
-        }
-
-        public Graphic targetGraphic
-        {
-            get => m_TargetGraphic;
-            set => m_TargetGraphic = value;
         }
 
         // Turning it off drops the selection if this object holds it.
@@ -95,16 +82,6 @@ namespace UnityEngine.UI
         {
             enabledSelectables.Remove(this);
             base.OnDisable();
-        }
-
-        public virtual void Select()
-        {
-            var system = EventSystem.current;
-            if (system == null || system.alreadySelecting)
-            {
-                return;
-            }
-            system.SetSelectedGameObject(gameObject);
         }
 
         public virtual void OnSelect(BaseEventData eventData)
@@ -204,22 +181,11 @@ namespace UnityEngine.UI
         [SerializeField] private bool m_IsOn;
         [SerializeField] private ToggleEvent m_OnValueChanged = new ToggleEvent();
 
-        public ToggleEvent onValueChanged
-        {
-            get => m_OnValueChanged;
-            set => m_OnValueChanged = value;
-        }
-
         // onValueChanged fires when it changes.
         public bool isOn
         {
             get => m_IsOn;
             set => Set(value, true);
-        }
-
-        public void SetIsOnWithoutNotify(bool value)
-        {
-            Set(value, false);
         }
 
         private void Set(bool value, bool sendCallback)
@@ -265,12 +231,6 @@ namespace UnityEngine.UI
         [SerializeField] protected float m_Value;
         [SerializeField] private SliderEvent m_OnValueChanged = new SliderEvent();
 
-        public SliderEvent onValueChanged
-        {
-            get => m_OnValueChanged;
-            set => m_OnValueChanged = value;
-        }
-
         public float minValue
         {
             get => m_MinValue;
@@ -291,26 +251,11 @@ namespace UnityEngine.UI
             }
         }
 
-        public bool wholeNumbers
-        {
-            get => m_WholeNumbers;
-            set
-            {
-                m_WholeNumbers = value;
-                Set(m_Value, true);
-            }
-        }
-
         // Clamped to [minValue, maxValue] (rounded when wholeNumbers); onValueChanged fires when it changes.
         public virtual float value
         {
             get => m_WholeNumbers ? Mathf.Round(m_Value) : m_Value;
             set => Set(value, true);
-        }
-
-        public virtual void SetValueWithoutNotify(float input)
-        {
-            Set(input, false);
         }
 
         protected virtual void Set(float input, bool sendCallback)
@@ -334,16 +279,7 @@ namespace UnityEngine.UI
 
     public class InputField : Selectable, IPointerClickHandler
     {
-        [SerializeField] protected string m_Text = "";
         private bool focused;
-
-        public string text
-        {
-            get => m_Text;
-            set => m_Text = value ?? "";
-        }
-
-        public bool isFocused => focused;
 
         public void ActivateInputField()
         {

@@ -7,7 +7,6 @@ namespace UnityEngine
     {
         static void Write(string prefix, object message) => Console.Out.WriteLine(prefix + (message ?? "Null"));
         public static void Log(object message, Object context = null) => Write("", message);
-        public static void LogFormat(string format, params object[] args) => Write("", string.Format(format, args));
         public static void LogWarning(object message, Object context = null) => Write("Warning: ", message);
         public static void LogError(object message, Object context = null) => Write("Error: ", message);
 

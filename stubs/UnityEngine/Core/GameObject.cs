@@ -34,7 +34,6 @@ namespace UnityEngine
         public GameObject gameObject => this;
         public bool activeSelf => active;
         public int layer { get; set; }
-        public Scene scene => new Scene(transformRef.root.gameObject.sceneData);
         public bool CompareTag(string tag) => tagValue == tag;
 
         public string tag
@@ -98,7 +97,6 @@ namespace UnityEngine
         public T GetComponentInChildren<T>(bool includeInactive = false) => Collect<T>(Descendants(this), !includeInactive).FirstOrDefault();
         public T[] GetComponentsInChildren<T>(bool includeInactive = false) => Collect<T>(Descendants(this), !includeInactive).ToArray();
         public T GetComponentInParent<T>(bool includeInactive = false) => Collect<T>(Ancestors(), !includeInactive).FirstOrDefault();
-        public T[] GetComponentsInParent<T>(bool includeInactive = false) => Collect<T>(Ancestors(), !includeInactive).ToArray();
 
         IEnumerable<T> Collect<T>(IEnumerable<GameObject> objs, bool activeOnly)
         {
@@ -148,28 +146,6 @@ namespace UnityEngine
             }
         }
 
-        // Name, or a path "a/b/c" matched from the object up its parents ("/a/b" from a root); active objects only.
-        public static GameObject Find(string name)
-        {
-            string[] parts = name.Trim('/').Split('/');
-            foreach (GameObject go in Engine.LiveObjects(false))
-            {
-                Transform t = go.transformRef;
-                int i = parts.Length - 1;
-                while (i >= 0 && (object)t != null && t.owner.name == parts[i])
-                {
-                    t = t.parentRef;
-                    i--;
-                }
-                if (i < 0 && (!name.StartsWith("/") || (object)t == null))
-                {
-                    return go;
-                }
-            }
-            return null;
-        }
-
         public static GameObject FindGameObjectWithTag(string tag) => Engine.LiveObjects(false).FirstOrDefault(g => g.tagValue == tag);
-        public static GameObject[] FindGameObjectsWithTag(string tag) => Engine.LiveObjects(false).Where(g => g.tagValue == tag).ToArray();
     }
 }

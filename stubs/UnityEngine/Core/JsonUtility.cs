@@ -50,14 +50,6 @@ namespace UnityEngine
             return string.IsNullOrWhiteSpace(json) ? null : serializer.Deserialize(new JsonTextReader(new StringReader(json)), type);
         }
 
-        public static void FromJsonOverwrite(string json, object objectToOverwrite)
-        {
-            if (!string.IsNullOrWhiteSpace(json))
-            {
-                serializer.Populate(new JsonTextReader(new StringReader(json)), objectToOverwrite);
-            }
-        }
-
         internal static void Populate(JObject json, object target) => serializer.Populate(json.CreateReader(), target);
 
         // Serialized fields only (see SerializedFields), no [JsonConverter]s, callbacks of ISerializationCallbackReceiver at every level.

@@ -1,7 +1,6 @@
 // Stand-in for the Unity engine's MonoBehaviour (UnityEngine): coroutines, Invoke timers, print.
 using System.Collections;
 using System.Collections.Generic;
-using System.Reflection;
 
 namespace UnityEngine
 {
@@ -17,19 +16,9 @@ namespace UnityEngine
 
         static readonly List<Timer> timers = new List<Timer>();
 
-        public static void print(object message) => Debug.Log(message);
         public Coroutine StartCoroutine(IEnumerator routine) => CoroutineRunner.Start(this, routine, null);
 
-        public Coroutine StartCoroutine(string methodName, object value = null)
-        {
-            MethodInfo m = Engine.FindMethod(GetType(), methodName);
-            return CoroutineRunner.Start(this, m?.Invoke(this, m.GetParameters().Length == 1 ? new[] { value } : null) as IEnumerator, methodName);
-        }
-
         public void StopCoroutine(Coroutine routine) => CoroutineRunner.Stop(routine);
-        public void StopCoroutine(IEnumerator routine) => CoroutineRunner.StopAll(this, c => c.routine == routine);
-        public void StopCoroutine(string methodName) => CoroutineRunner.StopAll(this, c => c.methodName == methodName);
-        public void StopAllCoroutines() => CoroutineRunner.StopAll(this);
 
         // Invoke timers run on scaled time, after the coroutines in each frame.
         public void Invoke(string methodName, float time) => InvokeRepeating(methodName, time, -1f);
@@ -45,7 +34,6 @@ namespace UnityEngine
         }
 
         public void CancelInvoke(string methodName = null) => timers.FindAll(t => Mine(t, methodName)).ForEach(t => t.cancelled = true);
-        public bool IsInvoking(string methodName = null) => timers.Exists(t => Mine(t, methodName));
         bool Mine(Timer t, string methodName) => (object)t.owner == this && !t.cancelled && (methodName == null || t.method == methodName);
 
         internal static void ClearTimers() => timers.Clear();

@@ -22,7 +22,6 @@ namespace UnityEngine
 
         // Host-facing: names a user layer.
         public static void SetLayerName(int layer, string name) => names[layer] = name;
-        public static string LayerToName(int layer) => layer >= 0 && layer < 32 ? names[layer] ?? "" : "";
         public static int NameToLayer(string layerName) => Array.IndexOf(names, layerName);
         public static int GetMask(params string[] layerNames) => layerNames.Select(NameToLayer).Where(l => l >= 0).Aggregate(0, (m, l) => m | 1 << l);
     }
@@ -31,7 +30,6 @@ namespace UnityEngine
     {
         public Collider collider { get; internal set; }
         public Transform transform => collider?.transform;
-        public Rigidbody rigidbody => collider?.attachedRigidbody;
         public Vector3 point { get; internal set; }
         public Vector3 normal { get; internal set; }
         public float distance { get; internal set; }
@@ -79,15 +77,6 @@ namespace UnityEngine
         internal override Vector3 LocalSize => size;
     }
 
-    public class SphereCollider : Collider
-    {
-        public Vector3 center = Vector3.zero;
-        public float radius = 0.5f;
-
-        internal override Vector3 LocalCenter => center;
-        internal override Vector3 LocalSize => Vector3.one * (2f * radius);
-    }
-
     public class CapsuleCollider : Collider
     {
         public Vector3 center = Vector3.zero;
@@ -107,7 +96,7 @@ namespace UnityEngine
     public class CharacterController : Collider
     {
         public Vector3 center = Vector3.zero;
-        public float radius = 0.5f, height = 2f, slopeLimit = 45f, stepOffset = 0.3f, skinWidth = 0.08f;
+        public float radius = 0.5f, height = 2f;
 
         internal override Vector3 LocalCenter => center;
         internal override Vector3 LocalSize => CapsuleCollider.Capsule(radius, height, 1);
@@ -149,27 +138,16 @@ namespace UnityEngine
     {
         public CharacterController controller { get; internal set; }
         public Collider collider { get; internal set; }
-        public Rigidbody rigidbody => collider?.attachedRigidbody;
-        public GameObject gameObject => collider?.gameObject;
-        public Transform transform => collider?.transform;
         public Vector3 point { get; internal set; }
         public Vector3 normal { get; internal set; }
         public Vector3 moveDirection { get; internal set; }
         public float moveLength { get; internal set; }
     }
 
-    public class Collision
-    {
-        public Collider collider { get; internal set; }
-        public GameObject gameObject => collider?.gameObject;
-        public Transform transform => collider?.transform;
-        public Vector3 relativeVelocity { get; internal set; }
-    }
-
     public class Rigidbody : Component
     {
         public float mass = 1f, drag;
-        public bool isKinematic, useGravity = true;
+        public bool isKinematic;
 
         public Vector3 velocity { get; set; }
 
@@ -195,7 +173,7 @@ namespace UnityEngine
 
     public static class Physics
     {
-        public const int IgnoreRaycastLayer = 4, DefaultRaycastLayers = ~IgnoreRaycastLayer, AllLayers = -1;
+        public const int IgnoreRaycastLayer = 4, DefaultRaycastLayers = ~IgnoreRaycastLayer;
         static HashSet<(Collider, Collider)> contacts = new HashSet<(Collider, Collider)>();
 
         public static bool queriesHitTriggers { get; set; } = true;
@@ -280,9 +258,6 @@ namespace UnityEngine
             }
             return axisHit >= 0;
         }
-
-        public static bool Raycast(Vector3 origin, Vector3 direction, float maxDistance = float.PositiveInfinity, int layerMask = DefaultRaycastLayers, QueryTriggerInteraction queryTriggerInteraction = QueryTriggerInteraction.UseGlobal)
-            => Raycast(origin, direction, out _, maxDistance, layerMask, queryTriggerInteraction);
 
         // The nearest hit among active, enabled colliders on the mask's layers (triggers too unless told otherwise).
         public static bool Raycast(Vector3 origin, Vector3 direction, out RaycastHit hitInfo, float maxDistance = float.PositiveInfinity, int layerMask = DefaultRaycastLayers, QueryTriggerInteraction queryTriggerInteraction = QueryTriggerInteraction.UseGlobal)

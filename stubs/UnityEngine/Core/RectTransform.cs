@@ -19,39 +19,6 @@ namespace UnityEngine
             set => localPosition = new Vector3(value.x, value.y, localPos.z);
         }
 
-        public Vector2 offsetMin
-        {
-            get => anchoredPosition - Mul(sizeDelta, pivot);
-            set
-            {
-                Vector2 d = value - offsetMin;
-                sizeDelta -= d;
-                anchoredPosition += Mul(d, Vector2.one - pivot);
-            }
-        }
-
-        public Vector2 offsetMax
-        {
-            get => anchoredPosition + Mul(sizeDelta, Vector2.one - pivot);
-            set
-            {
-                Vector2 d = value - offsetMax;
-                sizeDelta += d;
-                anchoredPosition += Mul(d, pivot);
-            }
-        }
-
-        public Rect rect
-        {
-            get
-            {
-                Vector2 size = sizeDelta + (parentRef is RectTransform p ? Mul(anchorMax - anchorMin, p.rect.size) : Vector2.zero);
-                return new Rect(-pivot.x * size.x, -pivot.y * size.y, size.x, size.y);
-            }
-        }
-
-        static Vector2 Mul(Vector2 a, Vector2 b) => new Vector2(a.x * b.x, a.y * b.y);
-
         internal void CopyRectFrom(RectTransform o)
         {
             anchorMin = o.anchorMin;

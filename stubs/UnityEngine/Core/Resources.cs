@@ -52,10 +52,7 @@ namespace UnityEngine
             }
         }
 
-        public static void ClearRegistered() => registered.Clear();
-
         public static T Load<T>(string path) where T : Object => Load(path, typeof(T)) as T;
-        public static Object Load(string path) => Load(path, typeof(Object));
 
         public static Object Load(string path, Type systemTypeInstance)
         {
@@ -65,7 +62,6 @@ namespace UnityEngine
         }
 
         public static T[] LoadAll<T>(string path) where T : Object => LoadAll(path, typeof(T)).Cast<T>().ToArray();
-        public static Object[] LoadAll(string path) => LoadAll(path, typeof(Object));
 
         // Everything registered or stored as a JSON file at or under the folder, by path order.
         public static Object[] LoadAll(string path, Type systemTypeInstance)

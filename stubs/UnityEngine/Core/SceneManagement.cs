@@ -22,8 +22,6 @@ namespace UnityEngine.SceneManagement
 
         public string name => data?.name;
         public bool isLoaded => data != null && data.loaded;
-        public int buildIndex => data?.buildIndex ?? -1;
-        public bool IsValid() => data != null;
         public static bool operator ==(Scene a, Scene b) => a.data == b.data;
         public static bool operator !=(Scene a, Scene b) => a.data != b.data;
         public bool Equals(Scene other) => data == other.data;

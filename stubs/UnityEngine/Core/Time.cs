@@ -1,6 +1,4 @@
 // Stand-in for the Unity engine's Time, Application and Cursor (UnityEngine): simulated clocks advanced by Engine.Frame, quit flag, cursor state.
-using System.IO;
-
 namespace UnityEngine
 {
     public static class Time
@@ -12,8 +10,6 @@ namespace UnityEngine
         public static float deltaTime { get; private set; }
         public static float unscaledDeltaTime { get; private set; }
         public static float time => (float)time_;
-        public static float unscaledTime => (float)unscaledTime_;
-        public static float realtimeSinceStartup => (float)unscaledTime_;
         public static int frameCount { get; private set; }
 
         internal static void BeginFrame(float dt)
@@ -43,8 +39,6 @@ namespace UnityEngine
     public static class Application
     {
         public static bool QuitRequested { get; set; }
-        public static bool isPlaying => true;
-        public static string persistentDataPath => Path.Combine(Directory.GetCurrentDirectory(), "PersistentData");
 
         public static void Quit()
         {

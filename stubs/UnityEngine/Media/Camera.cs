@@ -28,12 +28,6 @@ namespace UnityEngine
 
         public int depth { get; set; }
 
-        public bool Create() => true;
-        public bool IsCreated() => true;
-        public void Release()
-        {
-        }
-
         internal Color ReadPixel(int x, int y)
         {
             return x >= 0 && x < m_Width && y >= 0 && y < m_Height ? pixels[y * m_Width + x] : Color.clear;
@@ -65,8 +59,6 @@ namespace UnityEngine
         [SerializeField] private float m_FieldOfView = 60f;
         [SerializeField] private bool m_Orthographic;
         [SerializeField] private float m_OrthographicSize = 5f;
-        [SerializeField] private float m_NearClipPlane = 0.3f;
-        [SerializeField] private float m_FarClipPlane = 1000f;
         [SerializeField] private CameraClearFlags m_ClearFlags = CameraClearFlags.Skybox;
         [SerializeField] private Color m_BackgroundColor = new Color(0.192156866f, 0.3019608f, 0.4745098f, 0f);
         [SerializeField] private RenderTexture m_TargetTexture;
@@ -95,8 +87,6 @@ namespace UnityEngine
         public float fieldOfView { get => m_FieldOfView; set => m_FieldOfView = value; }
         public bool orthographic { get => m_Orthographic; set => m_Orthographic = value; }
         public float orthographicSize { get => m_OrthographicSize; set => m_OrthographicSize = value; }
-        public float nearClipPlane { get => m_NearClipPlane; set => m_NearClipPlane = value; }
-        public float farClipPlane { get => m_FarClipPlane; set => m_FarClipPlane = value; }
         public CameraClearFlags clearFlags { get => m_ClearFlags; set => m_ClearFlags = value; }
         public Color backgroundColor { get => m_BackgroundColor; set => m_BackgroundColor = value; }
         public RenderTexture targetTexture { get => m_TargetTexture; set => m_TargetTexture = value; }
@@ -109,11 +99,6 @@ namespace UnityEngine
         {
             get => aspectOverride > 0f ? aspectOverride : (float)pixelWidth / pixelHeight;
             set => aspectOverride = value;
-        }
-
-        public void ResetAspect()
-        {
-            aspectOverride = -1f;
         }
 
         // Host-facing: how many times Render was called.

@@ -30,10 +30,6 @@ namespace UnityEngine
     {
         private Color[] pixels;
 
-        public Texture2D(int width, int height) : this(width, height, TextureFormat.RGBA32, true)
-        {
-        }
-
         public Texture2D(int width, int height, TextureFormat textureFormat, bool mipChain) : this(width, height, textureFormat, mipChain, false)
         {
         }
@@ -181,8 +177,6 @@ namespace UnityEngine
             }
             return shader;
         }
-
-        public static int PropertyToID(string name) => Animator.StringToHash(name);
     }
 
     public class Material : Object
@@ -195,106 +189,18 @@ namespace UnityEngine
             name = "";
         }
 
-        public Material(Material source)
-        {
-            shader = source.shader;
-            name = source.name;
-            properties = new Dictionary<string, object>(source.properties);
-        }
-
         public Shader shader { get; set; }
-
-        public Color color { get => GetColor("_Color"); set => SetColor("_Color", value); }
-        public Texture mainTexture { get => GetTexture("_MainTex"); set => SetTexture("_MainTex", value); }
-
-        // A property exists once it has been set (the stand-in shaders declare none).
-        public bool HasProperty(string name) => properties.ContainsKey(name);
 
         public void SetColor(string name, Color value) => properties[name] = value;
         public Color GetColor(string name) => properties.TryGetValue(name, out object v) && v is Color c ? c : default(Color);
-        public void SetFloat(string name, float value) => properties[name] = value;
-        public float GetFloat(string name) => properties.TryGetValue(name, out object v) && v is float f ? f : 0f;
-        public void SetTexture(string name, Texture value) => properties[name] = value;
-        public Texture GetTexture(string name) => properties.TryGetValue(name, out object v) ? v as Texture : null;
     }
 
     public class Renderer : Component
     {
-        [SerializeField] private Material[] m_Materials = new Material[0];
-        [SerializeField] private bool m_Enabled = true;
         [SerializeField] private Bounds m_LocalBounds = new Bounds(Vector3.zero, Vector3.one);
-        [NonSerialized] private bool instanced;
-
-        public bool enabled { get => m_Enabled; set => m_Enabled = value; }
 
         // Object-space box used for bounds (the stand-in has no meshes): a unit cube by default.
         public Bounds localBounds { get => m_LocalBounds; set => m_LocalBounds = value; }
-
-        public Material sharedMaterial
-        {
-            get => m_Materials.Length > 0 ? m_Materials[0] : null;
-            set
-            {
-                if (m_Materials.Length == 0)
-                {
-                    m_Materials = new Material[1];
-                }
-                m_Materials[0] = value;
-            }
-        }
-
-        public Material[] sharedMaterials
-        {
-            get => (Material[])m_Materials.Clone();
-            set => m_Materials = value != null ? (Material[])value.Clone() : new Material[0];
-        }
-
-        // The first read gives this renderer its own copies of the shared materials.
-        public Material material
-        {
-            get
-            {
-                Instance();
-                return sharedMaterial;
-            }
-            set
-            {
-                sharedMaterial = value;
-                instanced = true;
-            }
-        }
-
-        public Material[] materials
-        {
-            get
-            {
-                Instance();
-                return sharedMaterials;
-            }
-            set
-            {
-                sharedMaterials = value;
-                instanced = true;
-            }
-        }
-
-        private void Instance()
-        {
-            if (instanced)
-            {
-                return;
-            }
-            instanced = true;
-            for (int i = 0; i < m_Materials.Length; i++)
-            {
-                if (m_Materials[i] != null)
-                {
-                    Material copy = new Material(m_Materials[i]);
-                    copy.name = m_Materials[i].name + " (Instance)";
-                    m_Materials[i] = copy;
-                }
-            }
-        }
 
         // World axis-aligned box around localBounds placed by the transform.
         public Bounds bounds
@@ -316,13 +222,5 @@ namespace UnityEngine
                 return new Bounds(center, ext * 2f);
             }
         }
-    }
-
-    public class MeshRenderer : Renderer
-    {
-    }
-
-    public class SkinnedMeshRenderer : Renderer
-    {
     }
 }
