@@ -348,7 +348,7 @@ public class DungeonTests
         host.Run("wait 0.5");
         Assert.Same(platform.transform, Player.transform.parent);
         Assert.NotEqual(turned, platform.transform.eulerAngles.y);
-        host.Run("move Map/" + platform.transform.parent.name + "/Platform/Player 500 0.2 500");
+        host.Run("move Player 500 0.2 500");
         Assert.Null(Player.transform.parent);
         var xp = GameStatus.playerCharacter.nextLevelExp / 4;
         var zone = All<XpZone>().First();
@@ -378,8 +378,8 @@ public class DungeonTests
         Input.Release(KeyCode.Mouse1);
         Assert.NotEqual(yaw, vcam.eulerAngles.y);
         var crate = All<Rigidbody>().First(r => r.name == "Crate");
-        host.Run(string.Format(CultureInfo.InvariantCulture, "move Player {0} 0.2 {1}", crate.transform.position.x - 1, crate.transform.position.z));
-        Player.GetComponent<CharacterController>().Move(Vector3.right);
+        host.Run(string.Format(CultureInfo.InvariantCulture, "move Player {0} 0.2 {1}", crate.transform.position.x - 2, crate.transform.position.z));
+        host.Run(string.Format(CultureInfo.InvariantCulture, "move Player {0} 0.2 {1}", crate.transform.position.x, crate.transform.position.z));
         Assert.True(crate.velocity.x > 0);
         host.Run("send Player Die");
         Assert.False(Player.GetComponentInChildren<Animator>().enabled);

@@ -237,7 +237,10 @@ public class Host
     {
         Need(args, 4, "move PATH X Y Z [YAW]");
         var go = Active(args, "move PATH X Y Z [YAW]");
-        go.transform.position = new Vector3(float.Parse(args[1], Inv), float.Parse(args[2], Inv), float.Parse(args[3], Inv));
+        var target = new Vector3(float.Parse(args[1], Inv), float.Parse(args[2], Inv), float.Parse(args[3], Inv));
+        // A character controller walks there first, so what it bumps into is hit (and pushed) on the way.
+        go.GetComponent<CharacterController>()?.Move(target - go.transform.position);
+        go.transform.position = target;
         if (args.Count > 4)
         {
             go.transform.rotation = Quaternion.Euler(0, float.Parse(args[4], Inv), 0);
@@ -491,6 +494,12 @@ public class Host
         }
         var segments = path.Trim('/').Split('/');
         var found = Walk(Roots().ToList(), segments, 0);
+        if (found == null && segments.Length == 1)
+        {
+            // A lone name that now stands under another object (the player riding a platform) is still found.
+            var named = UnityEngine.Object.FindObjectsByType<Transform>(FindObjectsInactive.Include, FindObjectsSortMode.None).Where(t => t.name == segments[0]).ToList();
+            found = named.Count == 1 ? named[0].gameObject : null;
+        }
         return found != null && (allowInactive || found.activeInHierarchy) ? found : null;
     }
 
