@@ -170,7 +170,6 @@ public class Host
     static void Click(GameObject go)
     {
         var button = go.GetComponent<Button>();
-        var toggle = go.GetComponent<Toggle>();
         var selectable = go.GetComponent<Selectable>();
         if (selectable != null && !selectable.interactable)
         {
@@ -180,7 +179,7 @@ public class Host
         {
             EventSystem.current.SetSelectedGameObject(go);
         }
-        if (button == null && toggle == null)
+        if (button == null)
         {
             if (selectable == null)
             {
@@ -189,10 +188,6 @@ public class Host
             return;
         }
         button?.onClick.Invoke();
-        if (toggle != null)
-        {
-            toggle.isOn = !toggle.isOn;
-        }
     }
 
     static void Type(GameObject go, string text)
@@ -399,11 +394,6 @@ public class Host
         if (slider != null)
         {
             parts.Add("[slider " + Num(slider.value) + " of " + Num(slider.minValue) + ".." + Num(slider.maxValue) + "]");
-        }
-        var toggle = go.GetComponent<Toggle>();
-        if (toggle != null)
-        {
-            parts.Add("[toggle " + (toggle.isOn ? "on" : "off") + "]");
         }
         var image = go.GetComponent<Image>();
         if (image != null && button == null)

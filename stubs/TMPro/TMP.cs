@@ -21,7 +21,7 @@ namespace TMPro
         BottomRight
     }
 
-    public abstract class TMP_Text : MaskableGraphic
+    public abstract class TMP_Text : Graphic
     {
         [SerializeField] protected string m_text = "";
         [SerializeField] protected float m_fontSize = 36f;
@@ -62,30 +62,15 @@ namespace TMPro
     {
     }
 
-    public class TMP_InputField : Selectable, IPointerClickHandler, ISubmitHandler
+    public class TMP_InputField : Selectable
     {
         [Serializable]
         public class OnChangeEvent : UnityEvent<string>
         {
         }
 
-        [Serializable]
-        public class SubmitEvent : UnityEvent<string>
-        {
-        }
-
-        [Serializable]
-        public class SelectionEvent : UnityEvent<string>
-        {
-        }
-
         [SerializeField] protected string m_Text = "";
-        [SerializeField] protected TMP_Text m_TextComponent;
         [SerializeField] private OnChangeEvent m_OnValueChanged = new OnChangeEvent();
-        [SerializeField] private SubmitEvent m_OnEndEdit = new SubmitEvent();
-        [SerializeField] private SubmitEvent m_OnSubmit = new SubmitEvent();
-        [SerializeField] private SelectionEvent m_OnSelect = new SelectionEvent();
-        private bool focused;
 
         // Setting it (the host "types" this way) fires onValueChanged when it changes.
         public string text
@@ -102,10 +87,6 @@ namespace TMPro
                 return;
             }
             m_Text = next;
-            if (m_TextComponent != null)
-            {
-                m_TextComponent.text = next;
-            }
             if (sendCallback)
             {
                 m_OnValueChanged.Invoke(next);
@@ -123,48 +104,6 @@ namespace TMPro
             if (system != null && system.currentSelectedGameObject != gameObject)
             {
                 system.SetSelectedGameObject(gameObject);
-            }
-            focused = true;
-        }
-
-        // Leaves editing mode; onEndEdit fires with the text when it was being edited.
-        public void DeactivateInputField()
-        {
-            if (!focused)
-            {
-                return;
-            }
-            focused = false;
-            m_OnEndEdit.Invoke(m_Text);
-        }
-
-        public override void OnSelect(BaseEventData eventData)
-        {
-            base.OnSelect(eventData);
-            m_OnSelect.Invoke(m_Text);
-            focused = true;
-        }
-
-        public override void OnDeselect(BaseEventData eventData)
-        {
-            DeactivateInputField();
-            base.OnDeselect(eventData);
-        }
-
-        public virtual void OnPointerClick(PointerEventData eventData)
-        {
-            if (eventData == null || eventData.button == PointerEventData.InputButton.Left)
-            {
-                ActivateInputField();
-            }
-        }
-
-        // Host-facing Enter: onSubmit fires with the text.
-        public virtual void OnSubmit(BaseEventData eventData)
-        {
-            if (IsActive() && IsInteractable())
-            {
-                m_OnSubmit.Invoke(m_Text);
             }
         }
     }
@@ -204,8 +143,6 @@ namespace TMPro
         {
         }
 
-        [SerializeField] private TMP_Text m_CaptionText;
-        [SerializeField] private Image m_CaptionImage;
         [SerializeField] private List<OptionData> m_Options = new List<OptionData>();
         [SerializeField] private int m_Value;
         [SerializeField] private DropdownEvent m_OnValueChanged = new DropdownEvent();
@@ -218,7 +155,6 @@ namespace TMPro
             set
             {
                 m_Options = value ?? new List<OptionData>();
-                RefreshShownValue();
             }
         }
 
@@ -236,25 +172,9 @@ namespace TMPro
                 return;
             }
             m_Value = Mathf.Clamp(input, 0, m_Options.Count - 1);
-            RefreshShownValue();
             if (sendCallback)
             {
                 m_OnValueChanged.Invoke(m_Value);
-            }
-        }
-
-        // Shows the chosen option in the caption.
-        public void RefreshShownValue()
-        {
-            OptionData data = m_Value >= 0 && m_Value < m_Options.Count ? m_Options[m_Value] : null;
-            if (m_CaptionText != null)
-            {
-                m_CaptionText.text = data != null && data.text != null ? data.text : "";
-            }
-            if (m_CaptionImage != null)
-            {
-                m_CaptionImage.sprite = data?.image;
-                m_CaptionImage.enabled = m_CaptionImage.sprite != null;
             }
         }
 
@@ -264,14 +184,12 @@ namespace TMPro
             {
                 m_Options.Add(new OptionData(text));
             }
-            RefreshShownValue();
         }
 
         public void ClearOptions()
         {
             m_Options.Clear();
             m_Value = 0;
-            RefreshShownValue();
         }
     }
 }

@@ -1,4 +1,4 @@
-// Stand-in for the Unity engine's UnityEngine.UI graphics (Graphic, MaskableGraphic, Image): they keep what they would draw.
+// Stand-in for the Unity engine's UnityEngine.UI graphics (Graphic, Image): they keep what they would draw.
 using UnityEngine.EventSystems;
 
 namespace UnityEngine.UI
@@ -17,11 +17,7 @@ namespace UnityEngine.UI
         public RectTransform rectTransform => transform as RectTransform ?? GetComponent<RectTransform>();
     }
 
-    public abstract class MaskableGraphic : Graphic
-    {
-    }
-
-    public class Image : MaskableGraphic
+    public class Image : Graphic
     {
         [SerializeField] private Sprite m_Sprite;
         [SerializeField] private float m_FillAmount = 1f;

@@ -132,7 +132,7 @@ namespace UnityEngine.UI
         }
     }
 
-    public class Button : Selectable, IPointerClickHandler, ISubmitHandler
+    public class Button : Selectable
     {
         [Serializable]
         public class ButtonClickedEvent : UnityEvent
@@ -156,80 +156,13 @@ namespace UnityEngine.UI
             }
             m_OnClick.Invoke();
         }
-
-        public virtual void OnPointerClick(PointerEventData eventData)
-        {
-            if (eventData == null || eventData.button == PointerEventData.InputButton.Left)
-            {
-                Press();
-            }
-        }
-
-        public virtual void OnSubmit(BaseEventData eventData)
-        {
-            Press();
-        }
-    }
-
-    public class Toggle : Selectable, IPointerClickHandler, ISubmitHandler
-    {
-        [Serializable]
-        public class ToggleEvent : UnityEvent<bool>
-        {
-        }
-
-        [SerializeField] private bool m_IsOn;
-        [SerializeField] private ToggleEvent m_OnValueChanged = new ToggleEvent();
-
-        // onValueChanged fires when it changes.
-        public bool isOn
-        {
-            get => m_IsOn;
-            set => Set(value, true);
-        }
-
-        private void Set(bool value, bool sendCallback)
-        {
-            if (m_IsOn == value)
-            {
-                return;
-            }
-            m_IsOn = value;
-            if (sendCallback)
-            {
-                m_OnValueChanged.Invoke(value);
-            }
-        }
-
-        public virtual void OnPointerClick(PointerEventData eventData)
-        {
-            if ((eventData == null || eventData.button == PointerEventData.InputButton.Left) && IsActive() && IsInteractable())
-            {
-                isOn = !isOn;
-            }
-        }
-
-        public virtual void OnSubmit(BaseEventData eventData)
-        {
-            if (IsActive() && IsInteractable())
-            {
-                isOn = !isOn;
-            }
-        }
     }
 
     public class Slider : Selectable
     {
-        [Serializable]
-        public class SliderEvent : UnityEvent<float>
-        {
-        }
-
         [SerializeField] private float m_MinValue;
         [SerializeField] private float m_MaxValue = 1f;
-        [SerializeField] private bool m_WholeNumbers;
         [SerializeField] protected float m_Value;
-        [SerializeField] private SliderEvent m_OnValueChanged = new SliderEvent();
 
         public float minValue
         {
@@ -251,63 +184,29 @@ namespace UnityEngine.UI
             }
         }
 
-        // Clamped to [minValue, maxValue] (rounded when wholeNumbers); onValueChanged fires when it changes.
+        // Clamped to [minValue, maxValue].
         public virtual float value
         {
-            get => m_WholeNumbers ? Mathf.Round(m_Value) : m_Value;
+            get => m_Value;
             set => Set(value, true);
         }
 
         protected virtual void Set(float input, bool sendCallback)
         {
             float next = m_MinValue <= m_MaxValue ? Mathf.Clamp(input, m_MinValue, m_MaxValue) : Mathf.Clamp(input, m_MaxValue, m_MinValue);
-            if (m_WholeNumbers)
-            {
-                next = Mathf.Round(next);
-            }
             if (m_Value == next)
             {
                 return;
             }
             m_Value = next;
-            if (sendCallback)
-            {
-                m_OnValueChanged.Invoke(next);
-            }
         }
     }
 
-    public class InputField : Selectable, IPointerClickHandler
+    public class InputField : Selectable
     {
-        private bool focused;
-
-        public void ActivateInputField()
-        {
-            if (!IsActive() || !IsInteractable())
-            {
-                return;
-            }
-            focused = true;
-        }
-
-        public void DeactivateInputField()
-        {
-            focused = false;
-        }
-
-        // A click puts the field in editing mode.
+        // A click would put the field in editing mode; the stand-in keeps no editing state.
         public virtual void OnPointerClick(PointerEventData eventData)
         {
-            if (eventData == null || eventData.button == PointerEventData.InputButton.Left)
-            {
-                ActivateInputField();
-            }
-        }
-
-        public override void OnDeselect(BaseEventData eventData)
-        {
-            DeactivateInputField();
-            base.OnDeselect(eventData);
         }
     }
 }

@@ -12,8 +12,6 @@ namespace UnityEngine
     public sealed class Coroutine : YieldInstruction
     {
         internal MonoBehaviour owner;
-        internal IEnumerator routine;
-        internal string methodName;
         internal readonly Stack<IEnumerator> stack = new Stack<IEnumerator>();
         internal object waitingOn;
         internal float resumeAt;
@@ -36,35 +34,14 @@ namespace UnityEngine
     {
     }
 
-    public abstract class CustomYieldInstruction : IEnumerator
-    {
-        public abstract bool keepWaiting { get; }
-        public object Current => null;
-        public bool MoveNext() => keepWaiting;
-
-        public virtual void Reset()
-        {
-        }
-    }
-
     public class AsyncOperation : YieldInstruction
     {
-        Action<AsyncOperation> handlers;
-
         public bool isDone { get; private set; }
-        public float progress { get; internal set; }
         public bool allowSceneActivation { get; set; } = true;
 
         internal AsyncOperation Complete()
         {
             isDone = true;
-            progress = 1f;
-            var h = handlers;
-            handlers = null;
-            if (h != null)
-            {
-                Engine.Guard(() => h(this));
-            }
             return this;
         }
     }
@@ -74,7 +51,7 @@ namespace UnityEngine
         internal static readonly List<Coroutine> running = new List<Coroutine>();
 
         // Runs the routine at once up to its first yield, like the engine.
-        internal static Coroutine Start(MonoBehaviour owner, IEnumerator routine, string methodName)
+        internal static Coroutine Start(MonoBehaviour owner, IEnumerator routine)
         {
             if (routine == null)
             {
@@ -85,7 +62,7 @@ namespace UnityEngine
                 Debug.LogError("Coroutine couldn't be started because the the game object '" + owner.name + "' is inactive!");
                 return null;
             }
-            var co = new Coroutine { owner = owner, routine = routine, methodName = methodName };
+            var co = new Coroutine { owner = owner };
             co.stack.Push(routine);
             running.Add(co);
             Step(co);
@@ -134,7 +111,7 @@ namespace UnityEngine
                     continue;
                 }
                 object cur = top.Current;
-                if (cur is IEnumerator nested && !(cur is CustomYieldInstruction))
+                if (cur is IEnumerator nested)
                 {
                     co.stack.Push(nested);
                     continue;
@@ -153,7 +130,6 @@ namespace UnityEngine
         {
             WaitForSeconds _ => Time.time >= co.resumeAt,
             Coroutine c => c.done,
-            CustomYieldInstruction cy => !cy.keepWaiting,
             AsyncOperation op => op.isDone,
             WaitForEndOfFrame _ => false,
             _ => true,

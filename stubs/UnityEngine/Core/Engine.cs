@@ -423,7 +423,7 @@ namespace UnityEngine
                 object r = m.Invoke(target, BindingFlags.DoNotWrapExceptions, null, m.GetParameters().Length == 0 ? null : new[] { arg }, null);
                 if (r is IEnumerator routine && target is MonoBehaviour mb)
                 {
-                    CoroutineRunner.Start(mb, routine, m.Name);
+                    CoroutineRunner.Start(mb, routine);
                 }
             }
             catch (Exception e)

@@ -16,7 +16,7 @@ namespace UnityEngine
 
         static readonly List<Timer> timers = new List<Timer>();
 
-        public Coroutine StartCoroutine(IEnumerator routine) => CoroutineRunner.Start(this, routine, null);
+        public Coroutine StartCoroutine(IEnumerator routine) => CoroutineRunner.Start(this, routine);
 
         public void StopCoroutine(Coroutine routine) => CoroutineRunner.Stop(routine);
 

@@ -72,7 +72,7 @@ namespace UnityEngine.SceneManagement
                 Debug.LogError("Scene '" + sceneName + "' couldn't be loaded because it has not been added to the build settings or the AssetBundle has not been loaded.");
                 return null;
             }
-            var op = new AsyncOperation { progress = 0.9f };
+            var op = new AsyncOperation();
             queue.Add((sceneName, mode, false, op));
             return op;
         }
