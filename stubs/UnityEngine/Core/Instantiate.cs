@@ -23,8 +23,8 @@ namespace UnityEngine
             }
             return chain.SelectMany(c => c.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
                 .Where(f => !f.IsInitOnly && (f.Attributes & FieldAttributes.NotSerialized) == 0
-                    && (f.IsPublic || f.IsDefined(typeof(SerializeField)) || f.IsDefined(typeof(SerializeReference))))
-                .Where(f => IsSerializable(f.FieldType) || (typeof(Delegate).IsAssignableFrom(f.FieldType) && !f.IsPublic))
+                    && (f.IsPublic || f.IsDefined(typeof(SerializeField))))
+                .Where(f => IsSerializable(f.FieldType))
                 .ToArray();
         });
 
@@ -158,11 +158,6 @@ namespace UnityEngine
             if (v is Object uo)
             {
                 return map.TryGetValue(uo, out object m) ? m : uo;
-            }
-            if (v is Delegate d)
-            {
-                return Delegate.Combine(d.GetInvocationList().Select(p => p.Target != null && map.TryGetValue(p.Target, out object target)
-                    ? Delegate.CreateDelegate(p.GetType(), target, p.Method, false) ?? p : p).ToArray());
             }
             if (depth > 10)
             {

@@ -56,8 +56,7 @@ namespace UnityEngine
         {
             static readonly ObjectRefConverter objectRef = new ObjectRefConverter();
 
-            protected override List<MemberInfo> GetSerializableMembers(Type objectType) => SerializedFields.Of(objectType)
-                .Where(f => !typeof(Delegate).IsAssignableFrom(f.FieldType)).Cast<MemberInfo>().ToList();
+            protected override List<MemberInfo> GetSerializableMembers(Type objectType) => SerializedFields.Of(objectType).Cast<MemberInfo>().ToList();
 
             protected override JsonProperty CreateProperty(MemberInfo member, MemberSerialization memberSerialization)
             {
