@@ -109,6 +109,9 @@ public class GameAgent : MonoBehaviour
     void OnDestroy()
     {
         BossAgent.OnBossDied -= OnBossDied;
+        // Every way out of a run ends here, so the next run starts from 0 gold and 0 experience.
+        exp.Value = 0;
+        gold.Value = 0;
     }
 
     /// <summary>

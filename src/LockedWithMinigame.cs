@@ -46,6 +46,7 @@ public class LockedWithMinigame : MonoBehaviour
 
         // Unload the lockpicking minigame scene
         SceneManager.UnloadSceneAsync(lockpickingSceneName);
+        isMinigameActive = false;
 
         if (success)
         {

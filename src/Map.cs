@@ -508,6 +508,7 @@ public class Map : MonoBehaviour
                 {
                     ReinitializeUnreachableCells(unreachableCells);
                     FillCells();
+                    if (mapCellsArray.Any(c => c.States.Count != 1)) return false;
                     CollectWalkableCells();
                     attempts++;
                 }

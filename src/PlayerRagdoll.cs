@@ -24,7 +24,7 @@ public class PlayerRagdoll : MonoBehaviour
     {
         foreach (var rigidbody in rigidbodies)
         {
-            rigidbody.isKinematic = false;
+            rigidbody.isKinematic = true;
             // Moves each body to the configured physics layer.
             rigidbody.gameObject.layer = layer;
         }

@@ -45,7 +45,7 @@ public class Step2 : Step
         bodyArtColorSelect.onValueChanged.AddListener(updatePlayerBodyArtColor);
 
         // Applies index 0 of every list so the model matches the dropdowns' first entries before
-        // the player touches anything; head is applied inside updatePlayerModel.
+        // the player touches anything; head and eyebrow are applied inside updatePlayerModel.
         updatePlayerModel(0);
         updatePlayerHair(0);
         updatePlayerHairColor(0);
@@ -93,9 +93,8 @@ public class Step2 : Step
 
         fillHeadSelect();
         fillEyebrowSelect();
-        // Eyebrow is not reapplied here, so after a genre change the model keeps its previous
-        // eyebrow until the player picks one.
         updatePlayerHead(0);
+        updatePlayerEyebrow(0);
     }
 
     private void updatePlayerHead(int index)

@@ -186,7 +186,8 @@ public class AccountTests
         var host = TestKit.NewHost("NewGame");
         var skin = TestKit.Find<PlayerSkin>("Avatar");
         var mat = (Material)SceneKit.Get(skin, "mat");
-        host.Run("click Wizard/Step0/Next", "type Wizard/Step1/Name Ayla", "click Wizard/Step1/Next", "choose Wizard/Step2/Genre 1");
+        host.Run("click Wizard/Step0/Next", "type Wizard/Step1/Name Ayla", "click Wizard/Step1/Next", "choose Wizard/Step2/Eyebrow 1", "choose Wizard/Step2/Genre 1");
+        Assert.True(skin.selectedEyebrow == "eyebrow_01" && Active("Avatar/Visual/female_01/eyebrow_01"));
         var head = TestKit.Find<TMP_Dropdown>("Wizard/Step2/Head");
         Assert.Equal(new[] { "head_01", "head_02", "head_03" }, head.options.Select(o => o.text));
         Assert.True(Active("Avatar/Visual/female_01/head_01") && !Active("Avatar/Visual/male_01"));

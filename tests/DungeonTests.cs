@@ -133,11 +133,12 @@ public class DungeonTests
         Assert.Equal(GameStateId.Exit, State);
         host.Run("click Canvas/ExitScreen/Continue");
         Assert.Equal(GameStateId.Playing, State);
+        GoTo(host, All<DungeonGoldPickup>().First());
         host.Run("send Player Die", "wait 0.1");
         Assert.Equal(GameStateId.Died, State);
-        Assert.True(Host.Resolve("Canvas/DiedScreen").activeSelf);
+        Assert.True(Host.Resolve("Canvas/DiedScreen").activeSelf && DungeonPrefabs.RunGold.Value > 0);
         host.Run("click Canvas/DiedScreen/Home", "wait 1.5");
-        Assert.Equal("Crossroads", SceneManager.GetActiveScene().name);
+        Assert.Equal(("Crossroads", 0), (SceneManager.GetActiveScene().name, DungeonPrefabs.RunGold.Value));
     }
 
     [Theory]
@@ -251,9 +252,11 @@ public class DungeonTests
         host.Run("wait 0.1");
         Assert.True(SceneManager.GetSceneByName("LockpickingMinigame").isLoaded);
         Assert.True(Player.GetComponent<MAnimal>().LockInput);
-        var minigame = All<LockpickingMinigame>().Single();
-        var target = (float)SceneKit.Get(minigame, "targetInclination");
-        host.Run(string.Format(CultureInfo.InvariantCulture, "mouse \"Mouse Y\" {0}", -target), "key Space 1.2", "wait 0.6");
+        float Target() => (float)SceneKit.Get(All<LockpickingMinigame>().Single(), "targetInclination");
+        var wrong = Target() > 0 ? Target() - 20 : Target() + 20;
+        host.Run(string.Format(CultureInfo.InvariantCulture, "mouse \"Mouse Y\" {0}", -wrong), "key Space 1", "wait 0.6", "press Interact", "wait 0.1");
+        Assert.True(opened == 0 && SceneManager.GetSceneByName("LockpickingMinigame").isLoaded);
+        host.Run(string.Format(CultureInfo.InvariantCulture, "mouse \"Mouse Y\" {0}", -Target()), "key Space 1.2", "wait 0.6");
         Chest.OnChestOpened -= count;
         Assert.False(SceneManager.GetSceneByName("LockpickingMinigame").isLoaded);
         Assert.False(Player.GetComponent<MAnimal>().LockInput);
@@ -292,7 +295,8 @@ public class DungeonTests
         }
         Assert.All(puzzle.pillars, p => Assert.True(p.isEnabled && p.transform.Find("Flame").gameObject.activeSelf));
         Assert.True(puzzle.completeAnimations[0].GetBool("Activate"));
-        GoTo(host, puzzle.pillars[0], true);
+        host.Run("send " + PathOf(puzzle.pillars[0]) + " Interact");
+        Assert.False(puzzle.pillars[0].isEnabled);
         GoTo(host, puzzle.pillars[0], true);
         Assert.Equal(1, solve.CurrentQuantity);
     }
@@ -381,8 +385,10 @@ public class DungeonTests
         host.Run(string.Format(CultureInfo.InvariantCulture, "move Player {0} 0.2 {1}", crate.transform.position.x - 2, crate.transform.position.z));
         host.Run(string.Format(CultureInfo.InvariantCulture, "move Player {0} 0.2 {1}", crate.transform.position.x, crate.transform.position.z));
         Assert.True(crate.velocity.x > 0);
+        var hips = Player.transform.Find("Hips").GetComponent<Rigidbody>();
+        Assert.True(hips.isKinematic);
         host.Run("send Player Die");
-        Assert.False(Player.GetComponentInChildren<Animator>().enabled);
+        Assert.False(Player.GetComponentInChildren<Animator>().enabled || hips.isKinematic);
         Assert.Equal(GameStateId.Died, State);
     }
 

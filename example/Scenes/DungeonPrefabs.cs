@@ -217,7 +217,7 @@ public static class DungeonPrefabs
     }
 }
 
-/// <summary>Host part: the interaction a trigger zone offers (the Inspector's interact event): Interact calls the target's method.</summary>
+/// <summary>Host part: the interaction a trigger zone offers (the Inspector's interact event): Use calls the target's method.</summary>
 public class DungeonInteractZone : MonoBehaviour
 {
     public MonoBehaviour target;
@@ -244,11 +244,11 @@ public class DungeonInteractZone : MonoBehaviour
             Debug.Log("Interact :: nothing here");
             return false;
         }
-        best.Interact();
+        best.Use();
         return true;
     }
 
-    public void Interact()
+    public void Use()
     {
         target.GetType().GetMethod(method, BindingFlags.Instance | BindingFlags.Public).Invoke(target, null);
         if (once)
