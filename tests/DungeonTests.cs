@@ -70,7 +70,7 @@ public class DungeonTests
     [Fact]
     public void Job18_GenerationFillsMatchingCellsReachableFromTheStart()
     {
-        foreach (var seed in new[] { Seed, 11 })
+        foreach (var seed in new[] { Seed, 11, 111 })
         {
             Play(seed, false);
             var map = Map.Instance;
