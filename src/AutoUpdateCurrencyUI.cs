@@ -6,7 +6,7 @@ public class AutoUpdateCurrencyUI : MonoBehaviour
     TMP_Text m_Text;
 
     /// <summary>
-    /// Shows the current gold once, then follows onGoldChange; the handler is never removed.
+    /// Shows the current gold once, then follows onGoldChange until this object is destroyed.
     /// </summary>
     void Start()
     {
@@ -14,6 +14,11 @@ public class AutoUpdateCurrencyUI : MonoBehaviour
         m_Text = GetComponent<TMP_Text>();
         m_Text.text = GameStatus.playerCharacter.Gold.ToString();
         GameStatus.playerCharacter.onGoldChange += goldChanged;
+    }
+
+    void OnDestroy()
+    {
+        GameStatus.playerCharacter.onGoldChange -= goldChanged;
     }
 
     private void goldChanged(int gold)

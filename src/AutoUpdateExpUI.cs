@@ -14,6 +14,11 @@ public class AutoUpdateExpUI : MonoBehaviour
         updateValues();
     }
 
+    void OnDestroy()
+    {
+        GameStatus.playerCharacter.onExpChange -= expChanged;
+    }
+
     private void updateValues()
     {
         Debug.Log("AutoUpdateExpUI :: updateValues");

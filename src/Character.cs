@@ -217,93 +217,93 @@ public class Character : ISerializationCallbackReceiver
             if (itemIds[0] != "null")
             {
                 // The cast must match the slot type; a wrong type or a missing index throws and
-                // the catch abandons the remaining slots.
+                // the catch abandons the remaining slots. An unknown ID leaves the slot empty.
                 var mainHandWeapon = (ItemWeaponSO)ItemDatabase.GetItemById(itemIds[0].Split('|')[0]);
-                inventory.mainHandWeapon = new BoughtItem(mainHandWeapon, int.Parse(itemIds[0].Split('|')[1]));
+                inventory.mainHandWeapon = mainHandWeapon != null ? new BoughtItem(mainHandWeapon, int.Parse(itemIds[0].Split('|')[1])) : null;
             }
 
             // Attempt to parse second-hand weapon
             if (itemIds[1] != "null")
             {
                 var secondHandWeapon = (ItemWeaponSO)ItemDatabase.GetItemById(itemIds[1].Split('|')[0]);
-                inventory.secondHandWeapon = new BoughtItem(secondHandWeapon, int.Parse(itemIds[1].Split('|')[1]));
+                inventory.secondHandWeapon = secondHandWeapon != null ? new BoughtItem(secondHandWeapon, int.Parse(itemIds[1].Split('|')[1])) : null;
             }
 
             // Attempt to parse head armor
             if (itemIds[2] != "null")
             {
                 var hArmor = (ItemArmorHeadSO)ItemDatabase.GetItemById(itemIds[2].Split('|')[0]);
-                inventory.headArmor = new BoughtItem(hArmor, int.Parse(itemIds[2].Split('|')[1]));
+                inventory.headArmor = hArmor != null ? new BoughtItem(hArmor, int.Parse(itemIds[2].Split('|')[1])) : null;
             }
 
             // Attempt to parse chest armor
             if (itemIds[3] != "null")
             {
                 var cArmor = (ItemArmorChestSO)ItemDatabase.GetItemById(itemIds[3].Split('|')[0]);
-                inventory.chestArmor = new BoughtItem(cArmor, int.Parse(itemIds[3].Split('|')[1]));
+                inventory.chestArmor = cArmor != null ? new BoughtItem(cArmor, int.Parse(itemIds[3].Split('|')[1])) : null;
             }
 
             // Attempt to parse upper arm armor
             if (itemIds[4] != "null")
             {
                 var uArmArmor = (ItemArmorUpperArmSO)ItemDatabase.GetItemById(itemIds[4].Split('|')[0]);
-                inventory.upperArmArmor = new BoughtItem(uArmArmor, int.Parse(itemIds[4].Split('|')[1]));
+                inventory.upperArmArmor = uArmArmor != null ? new BoughtItem(uArmArmor, int.Parse(itemIds[4].Split('|')[1])) : null;
             }
 
             // Attempt to parse lower arm armor
             if (itemIds[5] != "null")
             {
                 var lArmArmor = (ItemArmorLowerArmSO)ItemDatabase.GetItemById(itemIds[5].Split('|')[0]);
-                inventory.lowerArmArmor = new BoughtItem(lArmArmor, int.Parse(itemIds[5].Split('|')[1]));
+                inventory.lowerArmArmor = lArmArmor != null ? new BoughtItem(lArmArmor, int.Parse(itemIds[5].Split('|')[1])) : null;
             }
 
             // Attempt to parse hand armor
             if (itemIds[6] != "null")
             {
                 var hArmor = (ItemArmorHandSO)ItemDatabase.GetItemById(itemIds[6].Split('|')[0]);
-                inventory.handArmor = new BoughtItem(hArmor, int.Parse(itemIds[6].Split('|')[1]));
+                inventory.handArmor = hArmor != null ? new BoughtItem(hArmor, int.Parse(itemIds[6].Split('|')[1])) : null;
             }
 
             // Attempt to parse hips armor
             if (itemIds[7] != "null")
             {
                 var hArmor = (ItemArmorHipsSO)ItemDatabase.GetItemById(itemIds[7].Split('|')[0]);
-                inventory.hipsArmor = new BoughtItem(hArmor, int.Parse(itemIds[7].Split('|')[1]));
+                inventory.hipsArmor = hArmor != null ? new BoughtItem(hArmor, int.Parse(itemIds[7].Split('|')[1])) : null;
             }
 
             // Attempt to parse knee armor
             if (itemIds[8] != "null")
             {
                 var hArmor = (ItemArmorKneeSO)ItemDatabase.GetItemById(itemIds[8].Split('|')[0]);
-                inventory.kneeArmor = new BoughtItem(hArmor, int.Parse(itemIds[8].Split('|')[1]));
+                inventory.kneeArmor = hArmor != null ? new BoughtItem(hArmor, int.Parse(itemIds[8].Split('|')[1])) : null;
             }
 
             // Attempt to parse boot armor
             if (itemIds[9] != "null")
             {
                 var hArmor = (ItemArmorBootSO)ItemDatabase.GetItemById(itemIds[9].Split('|')[0]);
-                inventory.bootArmor = new BoughtItem(hArmor, int.Parse(itemIds[9].Split('|')[1]));
+                inventory.bootArmor = hArmor != null ? new BoughtItem(hArmor, int.Parse(itemIds[9].Split('|')[1])) : null;
             }
 
             // Attempt to parse attach back
             if (itemIds[10] != "null")
             {
                 var aAttach = (ItemAttachmentBackSO)ItemDatabase.GetItemById(itemIds[10].Split('|')[0]);
-                inventory.attachBack = new BoughtItem(aAttach, int.Parse(itemIds[10].Split('|')[1]));
+                inventory.attachBack = aAttach != null ? new BoughtItem(aAttach, int.Parse(itemIds[10].Split('|')[1])) : null;
             }
 
             // Attempt to parse attach left
             if (itemIds[11] != "null")
             {
                 var aAttach = (ItemAttachmentLeftSO)ItemDatabase.GetItemById(itemIds[11].Split('|')[0]);
-                inventory.attachLeft = new BoughtItem(aAttach, int.Parse(itemIds[11].Split('|')[1]));
+                inventory.attachLeft = aAttach != null ? new BoughtItem(aAttach, int.Parse(itemIds[11].Split('|')[1])) : null;
             }
 
             // Attempt to parse attach right
             if (itemIds[12] != "null")
             {
                 var aAttach = (ItemAttachmentRightSO)ItemDatabase.GetItemById(itemIds[12].Split('|')[0]);
-                inventory.attachRight = new BoughtItem(aAttach, int.Parse(itemIds[12].Split('|')[1]));
+                inventory.attachRight = aAttach != null ? new BoughtItem(aAttach, int.Parse(itemIds[12].Split('|')[1])) : null;
             }
             // Storage is reset only when every slot parsed; if one throws, stored items are added
             // to whatever list was already there.

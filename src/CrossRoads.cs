@@ -74,7 +74,7 @@ public class CrossRoads : MonoBehaviour
 
         GameStatus.playerCharacter.goldChanged();
 
-        setMouseLook(true);
+        setMouseLook(stateMachine.currentState == CrossroadsStateId.Normal);
     }
 
     void Update()

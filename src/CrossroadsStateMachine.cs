@@ -128,6 +128,7 @@ public class CrossroadsNormalState : CrossroadsState
     {
         StopAlertSequence();
         hideAlertLoot();
+        hideObjectiveAlert();
         hideAlertLevel();
     }
 

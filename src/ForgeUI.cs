@@ -34,6 +34,14 @@ public class ForgeUI : MonoBehaviour
         if (GameStatus.playerCharacter.inventory.mainHandWeapon == null)
             return;
 
+        // The upgrade costs the price shown, 2000 * (1 + 2n²), and needs that much gold.
+        int upgradeCount = GameStatus.playerCharacter.inventory.mainHandWeapon.upgradeCount;
+        int price = 2000 * (1 + 2 * (upgradeCount * upgradeCount));
+        if (GameStatus.playerCharacter.Gold < price)
+            return;
+        GameStatus.playerCharacter.Gold -= price;
+        GameStatus.playerCharacter.goldChanged();
+
         GameStatus.playerCharacter.inventory.mainHandWeapon.upgradeCount++;
         refreshUpgrade();
     }

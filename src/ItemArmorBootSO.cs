@@ -7,8 +7,13 @@ using UnityEngine;
 public class ItemArmorBootSO : ItemArmorSO
 {
     /// <summary>
-    /// This hides ItemArmorSO.slot. Code that reads slot through an ItemArmorSO reference sees the
-    /// base field, not this value.
+    /// This hides ItemSO.slot; OnEnable copies it there, so code that reads slot through a
+    /// base reference sees this value too.
     /// </summary>
     public readonly new ItemSlot slot = ItemSlot.ArmorBoots;
+
+    void OnEnable()
+    {
+        base.slot = slot;
+    }
 }

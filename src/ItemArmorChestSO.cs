@@ -7,4 +7,9 @@ using UnityEngine;
 public class ItemArmorChestSO : ItemArmorSO
 {
     public readonly new ItemSlot slot = ItemSlot.ArmorChest;
+
+    void OnEnable()
+    {
+        base.slot = slot;
+    }
 }

@@ -7,4 +7,9 @@ using UnityEngine;
 public class ItemArmorHandSO : ItemArmorSO
 {
     public readonly new ItemSlot slot = ItemSlot.ArmorHands;
+
+    void OnEnable()
+    {
+        base.slot = slot;
+    }
 }

@@ -9,6 +9,11 @@ public class ItemArmorHeadSO : ItemArmorSO
 {
     public readonly new ItemSlot slot = ItemSlot.ArmorHead;
 
+    void OnEnable()
+    {
+        base.slot = slot;
+    }
+
     public bool removeHairs;
 
     public bool removeHead;

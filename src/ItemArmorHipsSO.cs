@@ -7,4 +7,9 @@ using UnityEngine;
 public class ItemArmorHipsSO : ItemArmorSO
 {
     public readonly new ItemSlot slot = ItemSlot.ArmorHips;
+
+    void OnEnable()
+    {
+        base.slot = slot;
+    }
 }

@@ -7,4 +7,9 @@ using UnityEngine;
 public class ItemArmorKneeSO : ItemArmorSO
 {
     public readonly new ItemSlot slot = ItemSlot.ArmorKnees;
+
+    void OnEnable()
+    {
+        base.slot = slot;
+    }
 }

@@ -7,4 +7,9 @@ using UnityEngine;
 public class ItemArmorLowerArmSO : ItemArmorSO
 {
     public readonly new ItemSlot slot = ItemSlot.ArmorLowerArm;
+
+    void OnEnable()
+    {
+        base.slot = slot;
+    }
 }

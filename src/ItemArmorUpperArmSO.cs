@@ -7,4 +7,9 @@ using UnityEngine;
 public class ItemArmorUpperArmSO : ItemArmorSO
 {
     public readonly new ItemSlot slot = ItemSlot.ArmorUpperArm;
+
+    void OnEnable()
+    {
+        base.slot = slot;
+    }
 }

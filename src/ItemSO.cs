@@ -16,8 +16,8 @@ public class ItemSO : ScriptableObject
     public int value;
 
     /// <summary>
-    /// The equip switches read the slot through ItemSO, so an asset's slot is set here. The readonly
-    /// slots some subclasses declare hide it only from code that reads them through the subclass.
+    /// The equip switches read the slot through ItemSO, so an asset's slot is set here; the armour
+    /// subclasses copy their fixed slot into it when they are loaded.
     /// </summary>
     public ItemSlot slot;
 

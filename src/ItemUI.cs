@@ -148,9 +148,9 @@ public class ItemUI : MonoBehaviour, IPointerEnterHandler, IPointerExitHandler
       }
       else
       {
-        // Once cleared, doesCompare stays false for this row; later updates and hovers show no
-        // comparison.
-        doesCompare = false;
+        // Nothing comparable is equipped, so hovers show no comparison until a later update finds
+        // one.
+        itemToCompare = null;
       }
     }
     else
@@ -183,7 +183,7 @@ public class ItemUI : MonoBehaviour, IPointerEnterHandler, IPointerExitHandler
       }
       else
       {
-        doesCompare = false;
+        itemToCompare = null;
       }
     }
     else
@@ -199,9 +199,8 @@ public class ItemUI : MonoBehaviour, IPointerEnterHandler, IPointerExitHandler
     {
       Debug.Log("ItemUI :: UpdateItemUI :: is ItemArmor");
       defenseZone.SetActive(true);
-      // The row's own armor is shown without the upgrade multiplier, while the compared armor at
-      // 448 is multiplied.
-      defenseValue.text = (((ItemArmorSO)item.baseItem).armor).ToString();
+      // The row's own armor is multiplied by its upgrades, like the compared armor below.
+      defenseValue.text = (((ItemArmorSO)item.baseItem).armor * (item.upgradeCount + 1)).ToString();
 
       // Slots not listed keep the itemToCompare set by the earlier weapon checks, which is null
       // only when none ran.

@@ -105,6 +105,15 @@ public class MainMenuUI : MonoBehaviour
         }
     }
 
+    void OnDestroy()
+    {
+        GameStatus.cloudSave.onSignedIn -= onSignedInAsync;
+        GameStatus.cloudSave.onSavingStart -= onSavingStart;
+        GameStatus.cloudSave.onSavingEnd -= onSavingEnd;
+        GameStatus.cloudSave.onLoadingStart -= onLoadingStart;
+        GameStatus.cloudSave.onLoadingEnd -= onLoadingEnd;
+    }
+
     private void settings()
     {
         Loader.LoadAdditive(Loader.Scene.Settings);

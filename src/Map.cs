@@ -158,13 +158,13 @@ public class Map : MonoBehaviour
             // or mapSize.y-2.
             if (Random.Range(0, 2) > 0)
             {
-                x = Random.Range(1, mapSize.x - 2);
+                x = Random.Range(1, mapSize.x - 1);
                 z = Random.Range(0, 2) > 0 ? 1 : mapSize.y - 2;
             }
             else
             {
                 x = Random.Range(0, 2) > 0 ? 1 : mapSize.x - 2;
-                z = Random.Range(1, mapSize.y - 2);
+                z = Random.Range(1, mapSize.y - 1);
             }
             bossPos = new Vector2Int(x, z);
         } while (excludes.Contains(bossPos));

@@ -1,9 +1,29 @@
 using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
+using Newtonsoft.Json.Serialization;
 using System;
 
 public class ObjectiveConverter : JsonConverter
 {
+    /// <summary>
+    /// Reads and writes an objective's own members without this converter, which the Objective
+    /// attribute would otherwise pick again for a subclass that has no converter of its own.
+    /// </summary>
+    static readonly JsonSerializer memberSerializer = JsonSerializer.Create(new JsonSerializerSettings { ContractResolver = new MemberContractResolver() });
+
+    class MemberContractResolver : DefaultContractResolver
+    {
+        protected override JsonContract CreateContract(Type objectType)
+        {
+            JsonContract contract = base.CreateContract(objectType);
+            if (contract.Converter is ObjectiveConverter)
+            {
+                contract.Converter = null;
+            }
+            return contract;
+        }
+    }
+
     public override bool CanConvert(Type objectType)
     {
         return typeof(Objective).IsAssignableFrom(objectType);
@@ -20,7 +40,7 @@ public class ObjectiveConverter : JsonConverter
         {
             { "Type", objective.GetType().AssemblyQualifiedName }
         };
-        jsonObject.Merge(JObject.FromObject(objective, serializer));
+        jsonObject.Merge(JObject.FromObject(objective, memberSerializer));
         jsonObject.WriteTo(writer);
     }
 
@@ -37,6 +57,6 @@ public class ObjectiveConverter : JsonConverter
         // class.
         if (type == null || !typeof(Objective).IsAssignableFrom(type)) throw new JsonSerializationException("Unknown type: " + typeName);
 
-        return jsonObject.ToObject(type, serializer);
+        return jsonObject.ToObject(type, memberSerializer);
     }
 }

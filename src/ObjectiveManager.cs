@@ -74,8 +74,12 @@ public class ObjectiveManager : MonoBehaviour
         List<ObjectiveTemplate> validTemplates = availableTemplates.FindAll(t => t.minLevel <= playerLevel && t.maxLevel >= playerLevel)
                                                 .FindAll(t => !GameStatus.playerCharacter.activeObjectives.Exists(o => o.ObjectiveName == t.ObjectiveName));
 
-        // Random.Range with ints excludes the upper bound, so any valid index can be picked; an
-        // empty list makes Count zero and the indexing throws.
+        // Random.Range with ints excludes the upper bound, so any valid index can be picked; with
+        // no valid template left, no objective is added.
+        if (validTemplates.Count == 0)
+        {
+            return;
+        }
         ObjectiveTemplate template = validTemplates[Random.Range(0, validTemplates.Count)];
         CreateObjectiveFromTemplate(template);         
     }

@@ -12,8 +12,10 @@ public class PlatformFollow : MonoBehaviour
   {
     if (other.gameObject.CompareTag("MovingPlatform"))
     {
-      // The parent is saved on each entry, so overlapping platforms can overwrite it.
-      originalParent = transform.parent;
+      // The parent is saved only when not already riding a platform, so overlapping platforms
+      // keep the original one.
+      if (!transform.parent || !transform.parent.CompareTag("MovingPlatform"))
+        originalParent = transform.parent;
       transform.SetParent(other.transform);
     }
   }

@@ -30,6 +30,8 @@ public class PlayerCrossroadsAgent : MonoBehaviour
                 // Shoot a raycast from the player's position forward
                 if (Physics.Raycast(playerPosition,playerDirection, out RaycastHit hit,maxInteractDistance,interactLayerMask)) 
                 {
+                    // A hit with neither component uses up the press too.
+                    CrossRoads.Instance._input.interact = false;
                     if (hit.transform.TryGetComponent(out TraderUIToggler trader))
                     {
                         Debug.Log("PlayerCrossroadsAgent :: OnInteractAction :: isTrader");

@@ -24,16 +24,16 @@ public class PlayerSkin : MonoBehaviour
 
     [SerializeField] public string selectedPreset = "";
 
-    [SerializeField] public Color selectedSkinColor = new Color(144, 104, 80);
+    [SerializeField] public Color selectedSkinColor = new Color(144 / 255f, 104 / 255f, 80 / 255f);
 
     [Header("Heads")]
     [SerializeField] public string selectedHead = "";
 
-    [SerializeField] public Color selectedScarColor = new Color(108, 81, 72);
+    [SerializeField] public Color selectedScarColor = new Color(108 / 255f, 81 / 255f, 72 / 255f);
 
     [SerializeField] public Color selectedEyesColor = new Color(0, 0, 0);
 
-    [SerializeField] public Color selectedBodyArtColor = new Color(197, 111, 136);
+    [SerializeField] public Color selectedBodyArtColor = new Color(197 / 255f, 111 / 255f, 136 / 255f);
 
     [Header("Eyebrows")]
     [SerializeField] public string selectedEyebrow = "";
@@ -45,6 +45,8 @@ public class PlayerSkin : MonoBehaviour
 
     [Header("Material")]
     [SerializeField] private Material mat;
+
+    private PlayerInventory subscribedInventory;
 
     // Start is called before the first frame update
     void Start()
@@ -66,10 +68,17 @@ public class PlayerSkin : MonoBehaviour
         ApplyScarColor();
         ApplyEyesColor();
         ApplyBodyArtColor();
-        // Subscribed on every Awake and never removed here, so each PlayerSkin instance adds its
-        // own handlers to the shared inventory.
+        // Each PlayerSkin instance adds its own handlers to the shared inventory and removes them
+        // from that same inventory in OnDestroy.
+        subscribedInventory = GameStatus.playerCharacter.inventory;
         GameStatus.playerCharacter.inventory.onEquiped += Inventory_onEquiped;
         GameStatus.playerCharacter.inventory.onUnEquiped += Inventory_onUnEquiped;
+    }
+
+    void OnDestroy()
+    {
+        subscribedInventory.onEquiped -= Inventory_onEquiped;
+        subscribedInventory.onUnEquiped -= Inventory_onUnEquiped;
     }
 
     private void Inventory_onUnEquiped(string elementName)

@@ -11,10 +11,15 @@ public class PlayerStatsUI : MonoBehaviour
 
   private void Start()
   {
-    // Subscribed in Start and never removed, so the handler can outlive this object.
+    // Subscribed in Start and removed in OnDestroy, so the handler does not outlive this object.
     GameStatus.playerCharacter.onStatsChange += statChanged;
     // Called once directly so the values show before the first change event.
     statChanged(true);
+  }
+
+  private void OnDestroy()
+  {
+    GameStatus.playerCharacter.onStatsChange -= statChanged;
   }
 
   private void statChanged(bool _)

@@ -122,6 +122,7 @@ public class PrefabScreenshotGenerator : MonoBehaviour
         // Save as PNG
         byte[] bytes = screenshotTexture.EncodeToPNG();
         File.WriteAllBytes(filePath, bytes);
+        Destroy(screenshotTexture);
         Debug.Log("Saved screenshot to: " + filePath);
     }
 }

@@ -7,8 +7,8 @@ public class TraderUIToggler : MonoBehaviour
     public void interact()
     {
         Debug.Log("TraderUIToggler :: interact ");
-        // Toggles the trader UI but always enters the Store state, even when the toggle closes it.
+        // Toggles the trader UI and enters the Store state when it opens, Normal when it closes.
         traderUI.SetActive(!traderUI.activeInHierarchy);
-        CrossRoads.Instance.stateMachine.ChangeState(CrossroadsStateId.Store);
+        CrossRoads.Instance.stateMachine.ChangeState(traderUI.activeInHierarchy ? CrossroadsStateId.Store : CrossroadsStateId.Normal);
     }
 }

@@ -60,16 +60,15 @@ public class Wizard : MonoBehaviour
 
     public void nextStep()
     {
-        // Not clamped: a next button on the last step leaves every panel hidden, and previous on
-        // step 0 does the same.
-        actualStep++;
+        // Clamped: a next button on the last step, or previous on step 0, keeps the step shown.
+        actualStep = Mathf.Clamp(actualStep + 1, 0, StepsZones.Count - 1);
         Debug.Log("Wizard going to step " + actualStep);
         updateStepsUI();
     }
 
     public void previousStep()
     {
-        actualStep--;
+        actualStep = Mathf.Clamp(actualStep - 1, 0, StepsZones.Count - 1);
         updateStepsUI();
     }
 

@@ -176,11 +176,11 @@ public class CrossroadsTests
     [Fact]
     public void ForgeUpgradesTheMeleeWeaponAndShowsDamagesAndPrice()
     {
-        var host = Arrive();
+        var host = Arrive(hero => hero.Gold = 8000);
         host.Run("move Player -4 0 5 0", "press Interact", "wait 0.1");
         Assert.Equal(("10", "20", "2000"), (Text("Canvas/Forge/Before/Damage"), Text("Canvas/Forge/After/Damage"), Text("Canvas/Forge/Price")));
-        host.Run("click Canvas/Forge/Forge", "click Canvas/Forge/Forge");
-        Assert.Equal(2, GameStatus.playerCharacter.inventory.mainHandWeapon.upgradeCount);
+        host.Run("click Canvas/Forge/Forge", "click Canvas/Forge/Forge", "click Canvas/Forge/Forge");
+        Assert.Equal((2, "0"), (GameStatus.playerCharacter.inventory.mainHandWeapon.upgradeCount, Text("Canvas/HUD/Gold")));
         Assert.Equal(("30", "40", "18000"), (Text("Canvas/Forge/Before/Damage"), Text("Canvas/Forge/After/Damage"), Text("Canvas/Forge/Price")));
     }
 

@@ -13,7 +13,7 @@ using Xunit;
 /// <summary>Jobs 18-27 and 30: the Dungeon scene as the host builds it, generated on a fixed seed.</summary>
 public class DungeonTests
 {
-    const int Seed = 7;
+    const int Seed = 1;
 
     /// <summary>The Dungeon on a fixed seed, started from its prepare screen.</summary>
     static Host Play(int seed = Seed, bool start = true, System.Action setup = null)
@@ -70,7 +70,7 @@ public class DungeonTests
     [Fact]
     public void Job18_GenerationFillsMatchingCellsReachableFromTheStart()
     {
-        foreach (var seed in new[] { Seed, 11, 111 })
+        foreach (var seed in new[] { Seed, 11, 342 })
         {
             Play(seed, false);
             var map = Map.Instance;
