@@ -80,6 +80,29 @@ public class CrossroadsTests
     }
 
     [Fact]
+    public void LeavingAScenesDropsItsHandlersFromTheCharacterAndTheCloud()
+    {
+        var host = Arrive(hero => hero.inventory.storedItems.Add(new BoughtItem(Item("Chest_01"))));
+        var old = new[] { "Canvas/HUD/Gold", "Canvas/HUD/Stats/Defense" }.Select(TestKit.Find<TMP_Text>).ToArray();
+        var oldBar = TestKit.Find<Slider>("Canvas/HUD/Exp/Bar");
+        var fill = oldBar.value;
+        host.Run("load MainMenu", "load Crossroads");
+        var log = new System.IO.StringWriter();
+        var console = Console.Out;
+        Console.SetOut(log);
+        var hero = GameStatus.playerCharacter;
+        hero.gainGold(5);
+        hero.gainExp(hero.nextLevelExp);
+        host.Run("press Inventory", "click Canvas/Inventory/Stored/Item(Clone)");
+        Console.SetOut(console);
+        Assert.Equal(new[] { "250", "4" }, old.Select(t => t.text));
+        Assert.Equal(fill, oldBar.value);
+        Assert.Equal(UnityEngine.Object.FindObjectsByType<PlayerSkin>(FindObjectsSortMode.None).Length, log.ToString().Split("PlayerSkin :: Inventory_onEquiped").Length - 1);
+        var saving = (Delegate)typeof(ElriTro.CloudSave.CloudSave).GetField("onSavingStart", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).GetValue(GameStatus.cloudSave);
+        Assert.DoesNotContain(saving?.GetInvocationList() ?? new Delegate[0], d => d.Target is MainMenuUI);
+    }
+
+    [Fact]
     public void PauseExitSavesAndQuits()
     {
         var host = Arrive();
@@ -128,6 +151,10 @@ public class CrossroadsTests
         host.Run("press Interact");
         Assert.Equal(CrossroadsStateId.Normal, State);
         Assert.False(CrossRoads.Instance._input.interact);
+        var crate = new GameObject("Crate") { layer = CrossroadsScene.InteractLayer };
+        crate.AddComponent<BoxCollider>().transform.position = new Vector3(2, 1, 6);
+        host.Run("move Player 2 0 5 0", "press Interact", "move Player 4 0 5 0", "wait 0.1");
+        Assert.Equal(CrossroadsStateId.Normal, State);
         host.Run("move Player 0 0 5 0", "press Interact");
         Assert.Equal(CrossroadsStateId.Store, State);
         Assert.True(Shown("Canvas/Shop"));
@@ -154,6 +181,18 @@ public class CrossroadsTests
         host.Run("send Canvas/Inventory/Stored/Item(Clone) OnPointerEnter");
         Assert.True(Shown("Canvas/Inventory/Stored/Item(Clone)/Details"));
         Assert.Equal("Chest_01", Text("Canvas/Inventory/Stored/Item(Clone)/Compare/Name"));
+    }
+
+    [Fact]
+    public void AnArmourAssetWithoutASlotInItsDataComparesAndEquipsInItsOwnSlot()
+    {
+        var boots = ScriptableObject.CreateInstance<ItemArmorBootSO>();
+        (boots.id, boots.name, boots.otherElementsNames) = ("Boots_03", "Boots_03", new());
+        var host = Arrive(hero => hero.inventory.storedItems.Add(new BoughtItem(boots)));
+        host.Run("press Inventory", "send Canvas/Inventory/Stored/Item(Clone) OnPointerEnter");
+        Assert.Equal("Boots_01", Text("Canvas/Inventory/Stored/Item(Clone)/Compare/Name"));
+        host.Run("click Canvas/Inventory/Stored/Item(Clone)");
+        Assert.Same(boots, GameStatus.playerCharacter.inventory.bootArmor.baseItem);
     }
 
     [Fact]

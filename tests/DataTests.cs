@@ -60,9 +60,10 @@ public class DataTests
     {
         var empty = string.Concat(Enumerable.Repeat("null,", 13));
         Assert.Equal(empty, Inventory(new Character()));
-        var character = Read("sword_01|4,null,null,Chest_00|0" + string.Concat(Enumerable.Repeat(",null", 9)) + ",sword_02|2,nothing_99|1,Boots_01|0,");
+        var character = Read("sword_01|4,null,Helmet_99|0,Chest_00|0" + string.Concat(Enumerable.Repeat(",null", 9)) + ",sword_02|2,nothing_99|1,Boots_01|0,");
         Assert.Equal(("sword_01", 4, "Chest_00"), (character.inventory.mainHandWeapon.baseItem.id, character.inventory.mainHandWeapon.upgradeCount, character.inventory.chestArmor.baseItem.id));
         Assert.Null(character.inventory.headArmor);
+        Assert.StartsWith("sword_01|4,null,null,Chest_00|0,", Inventory(character));
         Assert.Equal(new[] { "sword_02|2", "Boots_01|0" }, character.inventory.storedItems.Select(i => i.baseItem.id + "|" + i.upgradeCount));
     }
 
@@ -103,6 +104,39 @@ public class DataTests
     {
         var e = Assert.Throws<JsonSerializationException>(() => new SaveManager().DeserializeObjectives("[" + item + "]"));
         Assert.Equal(message, e.Message);
+    }
+
+    /// <summary>An objective kind with no converter of its own, so the Objective one handles it.</summary>
+    class WaitObjective : Objective
+    {
+        public WaitObjective() : base("", 0)
+        {
+        }
+
+        public override int GetRewardAmount() => TargetQuantity;
+
+        public override void DebugProgress()
+        {
+        }
+
+        public override void Attach()
+        {
+        }
+
+        public override string getProgressText() => $"Wait ({CurrentQuantity}/{TargetQuantity})";
+
+        public override void InitializeFromTemplate(ObjectiveTemplate template)
+        {
+        }
+    }
+
+    [Fact]
+    public void AKindWithoutItsOwnConverterGoesThroughTheObjectiveOneAndBack()
+    {
+        var json = new SaveManager().SerializeObjectives(new List<Objective> { new WaitObjective { ObjectiveName = "W", TargetQuantity = 3, CurrentQuantity = 1 } });
+        Assert.Contains(typeof(WaitObjective).AssemblyQualifiedName, json);
+        var back = new SaveManager().DeserializeObjectives(json).Single();
+        Assert.Equal(("W", "Wait (1/3)"), (Assert.IsType<WaitObjective>(back).ObjectiveName, back.getProgressText()));
     }
 
     [Fact]

@@ -352,6 +352,11 @@ public class DungeonTests
         host.Run("wait 0.5");
         Assert.Same(platform.transform, Player.transform.parent);
         Assert.NotEqual(turned, platform.transform.eulerAngles.y);
+        var second = new GameObject("SecondPlatform") { tag = "MovingPlatform" };
+        second.AddComponent<BoxCollider>().isTrigger = true;
+        second.transform.position = Player.transform.position;
+        host.Run("wait 0.1");
+        Assert.Same(second.transform, Player.transform.parent);
         host.Run("move Player 500 0.2 500");
         Assert.Null(Player.transform.parent);
         var xp = GameStatus.playerCharacter.nextLevelExp / 4;
