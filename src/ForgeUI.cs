@@ -34,9 +34,8 @@ public class ForgeUI : MonoBehaviour
         if (GameStatus.playerCharacter.inventory.mainHandWeapon == null)
             return;
 
-        // The upgrade costs the price shown, 2000 * (1 + 2n²), and needs that much gold.
-        int upgradeCount = GameStatus.playerCharacter.inventory.mainHandWeapon.upgradeCount;
-        int price = 2000 * (1 + 2 * (upgradeCount * upgradeCount));
+        // The upgrade costs the price shown and needs that much gold.
+        int price = upgradePrice(GameStatus.playerCharacter.inventory.mainHandWeapon.upgradeCount);
         if (GameStatus.playerCharacter.Gold < price)
             return;
         GameStatus.playerCharacter.Gold -= price;
@@ -64,9 +63,14 @@ public class ForgeUI : MonoBehaviour
             afterMeleeDamagesValue.text = ((int)(meleeDamages * (boughtItem.upgradeCount + 2))).ToString();
 
             // Price is 2000 * (1 + 2n²): 2000, 6000, 18000 for n = 0, 1, 2.
-            float price = 2000 * (1 + 2 * (boughtItem.upgradeCount * boughtItem.upgradeCount));
+            float price = upgradePrice(boughtItem.upgradeCount);
             Debug.Log("ForgeUI :: prive = " + price);
             forgePrice.text = ((int)price).ToString();
         }
+    }
+
+    int upgradePrice(int upgradeCount)
+    {
+        return 2000 * (1 + 2 * (upgradeCount * upgradeCount));
     }
 }
