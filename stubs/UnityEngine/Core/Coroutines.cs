@@ -78,7 +78,7 @@ namespace UnityEngine
             }
         }
 
-        internal static void StopAll(MonoBehaviour owner, Func<Coroutine, bool> match = null) => running.FindAll(co => (object)co.owner == owner && (match == null || match(co))).ForEach(Stop);
+        internal static void StopAll(MonoBehaviour owner) => running.FindAll(co => (object)co.owner == owner).ForEach(Stop);
 
         static void Step(Coroutine co)
         {
