@@ -73,11 +73,11 @@ public class Map : MonoBehaviour
         UnityEngine.Debug.Log("###### SEED =  " + seed + " ######");
         UnityEngine.Debug.Log("################################");
 
-        bool isMapFilled = false, DMQwasCreated = false;
+        bool isMapFilled = false, isMapReachable = false;
         // Each pass regenerates everything. iterations also counts refills done during
         // reachability adjustment. After 64 runs the last attempt is built whether or not it
         // succeeded.
-        while ((!isMapFilled || !DMQwasCreated) && iterations < 64)
+        while ((!isMapFilled || !isMapReachable) && iterations < 64)
         {
             startPosition = generateStartingLocation();
             bossPosition = generateBossLocation(new Vector2Int[] { startPosition});
@@ -85,8 +85,8 @@ public class Map : MonoBehaviour
             InitializeMap();
             FillCells();
             // A cell with zero states or with several states both count as a failed fill.
-            isMapFilled = mapCellsArray.ToArray().Where(c => c.States.Count != 1).Count() == 0;
-            if (isMapFilled) DMQwasCreated = EnsureReachabilityWithAdjustment();
+            isMapFilled = mapCellsArray.Where(c => c.States.Count != 1).Count() == 0;
+            if (isMapFilled) isMapReachable = EnsureReachabilityWithAdjustment();
         }
         sw.Stop();
         Debug.Log("###### startPosition " + startPosition);
@@ -307,11 +307,11 @@ public class Map : MonoBehaviour
     {
         walkableCells = new List<MapCell>();
         var matrix = mapCellsMatrix;
-        int lastIndexZ = matrix.GetUpperBound(0);
-        int lastIndexX = matrix.GetUpperBound(1);
-        for (int x = matrix.GetLowerBound(0); x <= lastIndexZ; ++x)
+        int lastIndexX = matrix.GetUpperBound(0);
+        int lastIndexZ = matrix.GetUpperBound(1);
+        for (int x = matrix.GetLowerBound(0); x <= lastIndexX; ++x)
         {
-            for (int z = matrix.GetLowerBound(1); z <= lastIndexX; ++z)
+            for (int z = matrix.GetLowerBound(1); z <= lastIndexZ; ++z)
             {
                 var cell = matrix[x, z];
                 // A cell that throws while being read is left out of walkableCells and only
