@@ -25,27 +25,26 @@ public class KillObjectiveConverter : JsonConverter
     }
 
     /// <summary>
-    /// Missing quantities become zero; the ObjectiveName is read into a local named for the enemy
-    /// and assigned as the objective name.
+    /// Missing quantities become zero.
     /// </summary>
     public override object ReadJson(JsonReader reader, Type objectType, object existingValue, JsonSerializer serializer)
     {
         var jsonObject = JObject.Load(reader);
-        var enemyName = jsonObject["ObjectiveName"]?.ToString();
+        var objectiveName = jsonObject["ObjectiveName"]?.ToString();
         var targetQuantity = jsonObject["TargetQuantity"]?.ToObject<int>() ?? 0;
         var currentQuantity = jsonObject["CurrentQuantity"]?.ToObject<int>() ?? 0;
         // An unparseable or missing enemyType falls back to KillGhosts.
         ObjectiveTemplate.ObjectiveTarget enemyType = Enum.TryParse(jsonObject["enemyType"]?.ToString(), out ObjectiveTemplate.ObjectiveTarget et) ? et : ObjectiveTemplate.ObjectiveTarget.KillGhosts;
         // enemyName is restored directly from the save, so progress matching uses the saved
         // string, not the enum.
-        var enemyType2 = jsonObject["enemyName"]?.ToString();
+        var enemyName = jsonObject["enemyName"]?.ToString();
         return new KillObjective
         {
-            ObjectiveName = enemyName,
+            ObjectiveName = objectiveName,
             TargetQuantity = targetQuantity,
             CurrentQuantity = currentQuantity,
             enemyType = enemyType,
-            enemyName = enemyType2
+            enemyName = enemyName
         };
     }
 }

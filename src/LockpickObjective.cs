@@ -17,7 +17,7 @@ public class LockpickObjective : Objective
     public override void InitializeFromTemplate(ObjectiveTemplate template)
     {
         ObjectiveName = template.ObjectiveName;
-        TargetQuantity = UnityEngine.Random.Range(template.minQuantity, template.maxQuantity); ;
+        TargetQuantity = UnityEngine.Random.Range(template.minQuantity, template.maxQuantity);
     }
 
     public override void DebugProgress()

@@ -31,12 +31,12 @@ public class LockpickObjectiveConverter : JsonConverter
     public override object ReadJson(JsonReader reader, Type objectType, object existingValue, JsonSerializer serializer)
     {
         var jsonObject = JObject.Load(reader);
-        var enemyName = jsonObject["ObjectiveName"]?.ToString();
+        var objectiveName = jsonObject["ObjectiveName"]?.ToString();
         var targetQuantity = jsonObject["TargetQuantity"]?.ToObject<int>() ?? 0;
         var currentQuantity = jsonObject["CurrentQuantity"]?.ToObject<int>() ?? 0;
         return new LockpickObjective
         {
-            ObjectiveName = enemyName,
+            ObjectiveName = objectiveName,
             TargetQuantity = targetQuantity,
             CurrentQuantity = currentQuantity
         };
