@@ -232,78 +232,78 @@ public class Character : ISerializationCallbackReceiver
             // Attempt to parse head armor
             if (itemIds[2] != "null")
             {
-                var hArmor = (ItemArmorHeadSO)ItemDatabase.GetItemById(itemIds[2].Split('|')[0]);
-                inventory.headArmor = hArmor != null ? new BoughtItem(hArmor, int.Parse(itemIds[2].Split('|')[1])) : null;
+                var headArmor = (ItemArmorHeadSO)ItemDatabase.GetItemById(itemIds[2].Split('|')[0]);
+                inventory.headArmor = headArmor != null ? new BoughtItem(headArmor, int.Parse(itemIds[2].Split('|')[1])) : null;
             }
 
             // Attempt to parse chest armor
             if (itemIds[3] != "null")
             {
-                var cArmor = (ItemArmorChestSO)ItemDatabase.GetItemById(itemIds[3].Split('|')[0]);
-                inventory.chestArmor = cArmor != null ? new BoughtItem(cArmor, int.Parse(itemIds[3].Split('|')[1])) : null;
+                var chestArmor = (ItemArmorChestSO)ItemDatabase.GetItemById(itemIds[3].Split('|')[0]);
+                inventory.chestArmor = chestArmor != null ? new BoughtItem(chestArmor, int.Parse(itemIds[3].Split('|')[1])) : null;
             }
 
             // Attempt to parse upper arm armor
             if (itemIds[4] != "null")
             {
-                var uArmArmor = (ItemArmorUpperArmSO)ItemDatabase.GetItemById(itemIds[4].Split('|')[0]);
-                inventory.upperArmArmor = uArmArmor != null ? new BoughtItem(uArmArmor, int.Parse(itemIds[4].Split('|')[1])) : null;
+                var upperArmArmor = (ItemArmorUpperArmSO)ItemDatabase.GetItemById(itemIds[4].Split('|')[0]);
+                inventory.upperArmArmor = upperArmArmor != null ? new BoughtItem(upperArmArmor, int.Parse(itemIds[4].Split('|')[1])) : null;
             }
 
             // Attempt to parse lower arm armor
             if (itemIds[5] != "null")
             {
-                var lArmArmor = (ItemArmorLowerArmSO)ItemDatabase.GetItemById(itemIds[5].Split('|')[0]);
-                inventory.lowerArmArmor = lArmArmor != null ? new BoughtItem(lArmArmor, int.Parse(itemIds[5].Split('|')[1])) : null;
+                var lowerArmArmor = (ItemArmorLowerArmSO)ItemDatabase.GetItemById(itemIds[5].Split('|')[0]);
+                inventory.lowerArmArmor = lowerArmArmor != null ? new BoughtItem(lowerArmArmor, int.Parse(itemIds[5].Split('|')[1])) : null;
             }
 
             // Attempt to parse hand armor
             if (itemIds[6] != "null")
             {
-                var hArmor = (ItemArmorHandSO)ItemDatabase.GetItemById(itemIds[6].Split('|')[0]);
-                inventory.handArmor = hArmor != null ? new BoughtItem(hArmor, int.Parse(itemIds[6].Split('|')[1])) : null;
+                var handArmor = (ItemArmorHandSO)ItemDatabase.GetItemById(itemIds[6].Split('|')[0]);
+                inventory.handArmor = handArmor != null ? new BoughtItem(handArmor, int.Parse(itemIds[6].Split('|')[1])) : null;
             }
 
             // Attempt to parse hips armor
             if (itemIds[7] != "null")
             {
-                var hArmor = (ItemArmorHipsSO)ItemDatabase.GetItemById(itemIds[7].Split('|')[0]);
-                inventory.hipsArmor = hArmor != null ? new BoughtItem(hArmor, int.Parse(itemIds[7].Split('|')[1])) : null;
+                var hipsArmor = (ItemArmorHipsSO)ItemDatabase.GetItemById(itemIds[7].Split('|')[0]);
+                inventory.hipsArmor = hipsArmor != null ? new BoughtItem(hipsArmor, int.Parse(itemIds[7].Split('|')[1])) : null;
             }
 
             // Attempt to parse knee armor
             if (itemIds[8] != "null")
             {
-                var hArmor = (ItemArmorKneeSO)ItemDatabase.GetItemById(itemIds[8].Split('|')[0]);
-                inventory.kneeArmor = hArmor != null ? new BoughtItem(hArmor, int.Parse(itemIds[8].Split('|')[1])) : null;
+                var kneeArmor = (ItemArmorKneeSO)ItemDatabase.GetItemById(itemIds[8].Split('|')[0]);
+                inventory.kneeArmor = kneeArmor != null ? new BoughtItem(kneeArmor, int.Parse(itemIds[8].Split('|')[1])) : null;
             }
 
             // Attempt to parse boot armor
             if (itemIds[9] != "null")
             {
-                var hArmor = (ItemArmorBootSO)ItemDatabase.GetItemById(itemIds[9].Split('|')[0]);
-                inventory.bootArmor = hArmor != null ? new BoughtItem(hArmor, int.Parse(itemIds[9].Split('|')[1])) : null;
+                var bootArmor = (ItemArmorBootSO)ItemDatabase.GetItemById(itemIds[9].Split('|')[0]);
+                inventory.bootArmor = bootArmor != null ? new BoughtItem(bootArmor, int.Parse(itemIds[9].Split('|')[1])) : null;
             }
 
             // Attempt to parse attach back
             if (itemIds[10] != "null")
             {
-                var aAttach = (ItemAttachmentBackSO)ItemDatabase.GetItemById(itemIds[10].Split('|')[0]);
-                inventory.attachBack = aAttach != null ? new BoughtItem(aAttach, int.Parse(itemIds[10].Split('|')[1])) : null;
+                var attachBack = (ItemAttachmentBackSO)ItemDatabase.GetItemById(itemIds[10].Split('|')[0]);
+                inventory.attachBack = attachBack != null ? new BoughtItem(attachBack, int.Parse(itemIds[10].Split('|')[1])) : null;
             }
 
             // Attempt to parse attach left
             if (itemIds[11] != "null")
             {
-                var aAttach = (ItemAttachmentLeftSO)ItemDatabase.GetItemById(itemIds[11].Split('|')[0]);
-                inventory.attachLeft = aAttach != null ? new BoughtItem(aAttach, int.Parse(itemIds[11].Split('|')[1])) : null;
+                var attachLeft = (ItemAttachmentLeftSO)ItemDatabase.GetItemById(itemIds[11].Split('|')[0]);
+                inventory.attachLeft = attachLeft != null ? new BoughtItem(attachLeft, int.Parse(itemIds[11].Split('|')[1])) : null;
             }
 
             // Attempt to parse attach right
             if (itemIds[12] != "null")
             {
-                var aAttach = (ItemAttachmentRightSO)ItemDatabase.GetItemById(itemIds[12].Split('|')[0]);
-                inventory.attachRight = aAttach != null ? new BoughtItem(aAttach, int.Parse(itemIds[12].Split('|')[1])) : null;
+                var attachRight = (ItemAttachmentRightSO)ItemDatabase.GetItemById(itemIds[12].Split('|')[0]);
+                inventory.attachRight = attachRight != null ? new BoughtItem(attachRight, int.Parse(itemIds[12].Split('|')[1])) : null;
             }
             // Storage is reset only when every slot parsed; if one throws, stored items are added
             // to whatever list was already there.
@@ -543,10 +543,10 @@ public class Character : ISerializationCallbackReceiver
         GameStatus.hasGainGold += amount;
     }
 
-    internal void killedBoss(bool v)
+    internal void killedBoss(bool killed)
     {
         Debug.Log("Character :: Killed the boss !");
-        hasKilledBoss = v;
+        hasKilledBoss = killed;
         GameStatus.hasKilledBoss = hasKilledBoss;
     }
 

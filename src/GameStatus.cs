@@ -33,7 +33,7 @@ public static class GameStatus
         if (charListWrapper != null)
         {
             Debug.Log(charListWrapper.characters.Count.ToString() + " characters loaded !");
-            characterList = charListWrapper.characters as List<Character>;
+            characterList = charListWrapper.characters;
         }
     }
 }
