@@ -14,7 +14,7 @@ public class AutoApplySkinFromCharacter : MonoBehaviour
     /// </summary>
     void Awake()
     {
-        Debug.Log("AutoApplySkinFromCharacter :: Start");
+        Debug.Log("AutoApplySkinFromCharacter :: Awake");
         gameObject.GetComponent<PlayerSkin>().ApplyFromCharacter(GameStatus.playerCharacter);
 
         // A null Name selects the serialized default weapon instead of the character's inventory.

@@ -8,7 +8,7 @@ public class ConfirmExitUI : MonoBehaviour
 
     void Start()
     {
-        Debug.Log("GamePauseUI : Start");
+        Debug.Log("ConfirmExitUI : Start");
         // Continue button is optional; Home button must be assigned or Start throws.
         if(ContinueButton != null)
             ContinueButton.onClick.AddListener(onContinueButton);

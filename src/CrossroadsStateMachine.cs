@@ -85,7 +85,7 @@ public class CrossroadsInventoryState : CrossroadsState
 
     public void showInventoryUi()
     {
-        Debug.Log("CrossRoads : toggleInventoryUi ...");
+        Debug.Log("CrossroadsInventoryState : showInventoryUi ...");
         agent.inventoryUI.gameObject.SetActive(true);
         // The UI is activated before Refresh, so the refresh runs on an active object.
         agent.inventoryUI.GetComponent<InventoryUi>().Refresh();
@@ -93,7 +93,7 @@ public class CrossroadsInventoryState : CrossroadsState
 
     public void hideInventoryUi()
     {
-        Debug.Log("CrossRoads : toggleInventoryUi ...");
+        Debug.Log("CrossroadsInventoryState : hideInventoryUi ...");
         agent.inventoryUI.gameObject.SetActive(false);
     }
 }
@@ -325,8 +325,7 @@ public class CrossroadsPauseState : CrossroadsState
 
     public void showGamePauseUI()
     {
-        // The log text names a different UI from the one this method shows.
-        Debug.Log("CrossroadsPauseState : showGameDiedUI ...");
+        Debug.Log("CrossroadsPauseState : showGamePauseUI ...");
         agent.gamePauseUI.gameObject.SetActive(true);
     }
 

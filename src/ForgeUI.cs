@@ -64,7 +64,7 @@ public class ForgeUI : MonoBehaviour
 
             // Price is 2000 * (1 + 2n²): 2000, 6000, 18000 for n = 0, 1, 2.
             float price = upgradePrice(boughtItem.upgradeCount);
-            Debug.Log("ForgeUI :: prive = " + price);
+            Debug.Log("ForgeUI :: price = " + price);
             forgePrice.text = ((int)price).ToString();
         }
     }

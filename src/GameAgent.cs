@@ -257,7 +257,7 @@ public class GameAgent : MonoBehaviour
 
     public void showGamePauseUI() 
     {
-        Debug.Log("Agent : showGameDiedUI ...");
+        Debug.Log("Agent : showGamePauseUI ...");
         gamePauseUI.gameObject.SetActive(true);
         setMouseLook(false);
     }

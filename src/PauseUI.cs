@@ -10,7 +10,7 @@ public class PauseUI : MonoBehaviour
 
     private void Start()
     {
-        Debug.Log("GamePauseUI : Start");
+        Debug.Log("PauseUI : Start");
 
         ContinueButton.onClick.AddListener(onContinueButton);
         MenuButton.onClick.AddListener(onMenuButton);

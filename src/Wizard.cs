@@ -45,7 +45,7 @@ public class Wizard : MonoBehaviour
 
     private void setStep(int step)
     {
-        Debug.Log("RCV : " + step);
+        Debug.Log("Wizard :: setStep " + step);
         actualStep = step;
         updateStepsUI();
     }
