@@ -23,8 +23,8 @@ public class AutoApplySkinFromCharacter : MonoBehaviour
             BoughtItem playerWeapon = GameStatus.playerCharacter.inventory.mainHandWeapon;
             
             // Two-handed weapons disable the torch and the first IK set.
-            bool handed = (playerWeapon.baseItem as ItemWeaponSO).isTwoHanded;
-            if (handed)
+            bool twoHanded = (playerWeapon.baseItem as ItemWeaponSO).isTwoHanded;
+            if (twoHanded)
             {
                 if (torch)
                 {
@@ -39,7 +39,7 @@ public class AutoApplySkinFromCharacter : MonoBehaviour
             float wepDamage = ((ItemWeaponMeleeSO)playerWeapon.baseItem).damages * (playerWeapon.upgradeCount + 1);
             // This writes to the prefab asset, so the change applies to every later instance of
             // it.
-            MMelee meleeDamager = (MMelee)weapon.GetComponent<MMelee>();
+            MMelee meleeDamager = weapon.GetComponent<MMelee>();
             meleeDamager.Stat_SetMinValue(wepDamage);
             meleeDamager.Stat_SetMaxValue(wepDamage);
             foreach (var profile in meleeDamager.Profiles)

@@ -25,15 +25,14 @@ public class AutoUpdateExpUI : MonoBehaviour
         // Level is displayed one higher than stored.
         LevelText.text = (GameStatus.playerCharacter.Level + 1).ToString();
         int currentExp = GameStatus.playerCharacter.Exp;        
-        int sessionLevelExp = GameStatus.playerCharacter.actualLevelExp;
         int sessionLevelNextExp = GameStatus.playerCharacter.nextLevelExp;
         // Fill is Exp over nextLevelExp; 50 of 200 gives 0.25. A zero nextLevelExp yields infinity
         // or NaN.
-        float percentage = (float)currentExp / (float)sessionLevelNextExp;
+        float percentage = (float)currentExp / sessionLevelNextExp;
         setXPBarPercentage(percentage);
     }
 
-    private void expChanged(int gold)
+    private void expChanged(int exp)
     {
         Debug.Log("AutoUpdateExpUI :: expChanged");
         updateValues();

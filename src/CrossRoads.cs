@@ -90,7 +90,7 @@ public class CrossRoads : MonoBehaviour
 
     void UpdateDebugText()
     {
-        debugText.text = $"{stateMachine.currentState.ToString()}";
+        debugText.text = stateMachine.currentState.ToString();
     }
 
     void CreateDebug()

@@ -63,9 +63,9 @@ public class ForgeUI : MonoBehaviour
             afterMeleeDamagesValue.text = ((int)(meleeDamages * (boughtItem.upgradeCount + 2))).ToString();
 
             // Price is 2000 * (1 + 2n²): 2000, 6000, 18000 for n = 0, 1, 2.
-            float price = upgradePrice(boughtItem.upgradeCount);
+            int price = upgradePrice(boughtItem.upgradeCount);
             Debug.Log("ForgeUI :: price = " + price);
-            forgePrice.text = ((int)price).ToString();
+            forgePrice.text = price.ToString();
         }
     }
 

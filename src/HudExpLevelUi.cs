@@ -14,10 +14,8 @@ public class HudExpLevelUi : MonoBehaviour
         // Level is stored 0-based and is shown 1-based, so Level 0 is displayed as "1".
         LevelText.text = (GameStatus.playerCharacter.Level + 1).ToString();
         var actualExp = GameStatus.playerCharacter.Exp;
-        var actualLevelExp = GameStatus.playerCharacter.actualLevelExp;
         var nextLevelExp = GameStatus.playerCharacter.nextLevelExp;
         // The ratio is total Exp over nextLevelExp. For example, 300 out of 1000 gives 0.3.
-        // actualLevelExp is not used.
         float percentage = (float)actualExp / nextLevelExp;
         setXPBarPercentage(percentage);
     }

@@ -38,8 +38,6 @@ public class InventoryItemUI : ItemUI
         // by the equip method.
         removeFromPlayerStorage();
 
-        BoughtItem item = this.item;
-
         switch (slot)
         {
             case ItemSlot.WeaponMainHand:
