@@ -6,7 +6,7 @@ using UnityEngine;
 public static class ContactDirectionInMap
 {
     public static Vector2 Forward => new(0, 1);
-    public static Vector3 Back => new Vector2(0, -1);
-    public static Vector3 Right => new Vector2(1, 0);
-    public static Vector3 Left => new Vector2(-1, 0);
+    public static Vector2 Back => new(0, -1);
+    public static Vector2 Right => new(1, 0);
+    public static Vector2 Left => new(-1, 0);
 }

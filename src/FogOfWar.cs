@@ -109,15 +109,15 @@ public class FogOfWar : MonoBehaviour
         float normalizedPosX = playerPos.x / mapSize.x;
         float normalizedPosY = playerPos.y / mapSize.y;
 
-        // Local name shadows the field; this is the map image's UI size, not the texel count.
-        Vector2 textureSize = mapUI.rectTransform.sizeDelta;
-        Vector2 uiPosition = new Vector2(normalizedPosX * textureSize.x, normalizedPosY * textureSize.y);
+        // The map image's UI size, not the texel count.
+        Vector2 mapUISize = mapUI.rectTransform.sizeDelta;
+        Vector2 uiPosition = new Vector2(normalizedPosX * mapUISize.x, normalizedPosY * mapUISize.y);
         
-        uiPosition.x = Mathf.Clamp(uiPosition.x, 0, textureSize.x);
-        uiPosition.y = Mathf.Clamp(uiPosition.y, 0, textureSize.y);
+        uiPosition.x = Mathf.Clamp(uiPosition.x, 0, mapUISize.x);
+        uiPosition.y = Mathf.Clamp(uiPosition.y, 0, mapUISize.y);
 
         // Shifts from bottom-left origin to the image centre, assuming a centred anchor.
-        playerIcon.anchoredPosition = uiPosition - textureSize/2;
+        playerIcon.anchoredPosition = uiPosition - mapUISize/2;
         // Negated yaw so the icon turns with the player on a map viewed from above.
         playerIcon.rotation = Quaternion.Euler(0, 0, -player.eulerAngles.y);
     }

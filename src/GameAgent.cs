@@ -158,14 +158,14 @@ public class GameAgent : MonoBehaviour
 
     void CreateDebug()
     {
-        GameObject gameObject = new GameObject("GameStateMachineDebugText");
+        GameObject debugTextObject = new GameObject("GameStateMachineDebugText");
         Canvas canvas = FindFirstObjectByType<Canvas>();
         
         // With no Canvas, debugText stays null, so UpdateDebug writes nothing.
         if (canvas == null){return;}
-        gameObject.transform.SetParent(canvas.transform);
+        debugTextObject.transform.SetParent(canvas.transform);
 
-        debugText = gameObject.AddComponent<TextMeshProUGUI>();
+        debugText = debugTextObject.AddComponent<TextMeshProUGUI>();
         debugText.text = "Game StateMachine Debug";
         debugText.fontSize = 20;
         debugText.color = Color.white;

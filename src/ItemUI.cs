@@ -233,7 +233,7 @@ public class ItemUI : MonoBehaviour, IPointerEnterHandler, IPointerExitHandler
       }
 
       // Armor comparison has no type check; it relies on the slot holding an ItemArmorSO for the
-      // cast at 448.
+      // cast below.
       if (doesCompare && itemToCompare != null)
       {
         compareImage.sprite = itemToCompare.baseItem.image;

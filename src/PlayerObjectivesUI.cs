@@ -65,16 +65,16 @@ public class PlayerObjectivesUI : MonoBehaviour
         cleanUI();
         foreach (var entry in GameStatus.playerCharacter.activeObjectives)
         {
-            GameObject counterUI = Instantiate(objectiveTemplate, objectiveList.transform);
-            counterUI.SetActive(true);
+            GameObject objectiveUI = Instantiate(objectiveTemplate, objectiveList.transform);
+            objectiveUI.SetActive(true);
 
-            counterUI.GetComponentInChildren<TMP_Text>().text = entry.getProgressText();
+            objectiveUI.GetComponentInChildren<TMP_Text>().text = entry.getProgressText();
 
             // Completion means current quantity at or above target, so overshooting still counts
             // as done.
             if (entry.CurrentQuantity >= entry.TargetQuantity)
             {
-                Transform childTransform = counterUI.transform;
+                Transform childTransform = objectiveUI.transform;
                 if (childTransform != null)
                 {
                     childTransform.FindChildRecursive("SPR_Item_Active").gameObject.SetActive(true);
@@ -83,7 +83,7 @@ public class PlayerObjectivesUI : MonoBehaviour
 
             // Rows are keyed by "obj_" plus the objective name; two objectives with the same name
             // share one key and the later row replaces the earlier in the map.
-            uiElements["obj_" + entry.ObjectiveName] = counterUI;
+            uiElements["obj_" + entry.ObjectiveName] = objectiveUI;
         }
     }
 
