@@ -17,6 +17,9 @@ public class PlayerCrossroadsAgent : MonoBehaviour
             if (CrossRoads.Instance._input.interact)
             {
                 Debug.Log("PlayerCrossroadsAgent :: OnInteractAction ");
+                // Every press is used up here, whatever the ray hits, and before any handler runs,
+                // so one press triggers it once rather than every frame.
+                CrossRoads.Instance._input.interact = false;
 
                 #region Interact with TRADER / CHEST
 
@@ -30,14 +33,9 @@ public class PlayerCrossroadsAgent : MonoBehaviour
                 // Shoot a raycast from the player's position forward
                 if (Physics.Raycast(playerPosition,playerDirection, out RaycastHit hit,maxInteractDistance,interactLayerMask)) 
                 {
-                    // A hit with neither component uses up the press too.
-                    CrossRoads.Instance._input.interact = false;
                     if (hit.transform.TryGetComponent(out TraderUIToggler trader))
                     {
                         Debug.Log("PlayerCrossroadsAgent :: OnInteractAction :: isTrader");
-                        // The flag is cleared before the handler runs, so one press triggers it
-                        // once rather than every frame.
-                        CrossRoads.Instance._input.interact = false;
                         trader.interact();
                     }
                     // This is checked separately from the trader, so an object with both
@@ -45,14 +43,12 @@ public class PlayerCrossroadsAgent : MonoBehaviour
                     if (hit.transform.TryGetComponent(out InventoryOnInteract chest))
                     {
                         Debug.Log("PlayerCrossroadsAgent :: OnInteractAction :: isChest");
-                        CrossRoads.Instance._input.interact = false;
                         chest.Interact();
                     }
 
                 }
                 else
                 {
-                    CrossRoads.Instance._input.interact = false;
                     Debug.Log("-");
                 }
 
