@@ -85,7 +85,7 @@ public class Map : MonoBehaviour
             InitializeMap();
             FillCells();
             // A cell with zero states or with several states both count as a failed fill.
-            isMapFilled = mapCellsArray.Where(c => c.States.Count != 1).Count() == 0;
+            isMapFilled = !mapCellsArray.Any(c => c.States.Count != 1);
             if (isMapFilled) isMapReachable = EnsureReachabilityWithAdjustment();
         }
         sw.Stop();
